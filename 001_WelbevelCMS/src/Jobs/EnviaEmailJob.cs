@@ -1,0 +1,58 @@
+using Quartz;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using Welbevel.CMS.Models;
+using Welbevel.Notificacao.Service;
+
+namespace Welbevel.CMS.Jobs
+{
+
+    /// <summary>
+    /// Quartz job that sends queued ENVIO_EMAIL rows that are not yet marked as sent.
+    /// </summary>
+    public class EnviaEmailJob : IJob
+    {
+        private BancoEntities db = new BancoEntities();
+
+        public void Execute(IJobExecutionContext context)
+        {
+            try
+            {
+
+                // Only rows where ENVIADO equals false are chosen, so rows where ENVIADO is null
+                // are skipped if the column allows null.
+                List<ENVIO_EMAIL> emails = db.ENVIO_EMAIL.Where(o => o.ENVIADO == false).ToList();
+
+                foreach (var e in emails)
+                {
+                    string mensagem = e.MENSAGEM;
+                    string emailFrom = e.REMETENTE;
+                    string emailTo = e.DESTINATARIO;
+                    string assunto = e.ASSUNTO;
+
+
+                    var notificacoService = new NotificacaoService();
+
+                    var resultado = notificacoService.EnviaEmail(emailFrom, emailTo, assunto, mensagem);
+                    // A failed send leaves the row unsent, so the next run tries it again.
+                    if (resultado)
+                    {
+                        e.ENVIADO = true;
+                        e.DATA_ENVIO = DateTime.Now;
+                        // Each success is saved straight away, so an exception later in the loop
+                        // does not undo rows already sent.
+                        db.SaveChanges();
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+
+        }
+
+    }
+}

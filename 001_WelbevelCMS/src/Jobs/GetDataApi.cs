@@ -1,0 +1,90 @@
+using Newtonsoft.Json;
+using Quartz;
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Web;
+using Welbevel.CMS.Models;
+using Welbevel.CMS.Models.Dto;
+using Welbevel.Notificacao.Service;
+
+namespace Welbevel.CMS.Jobs
+{
+    /// <summary>
+    /// Quartz job that copies historic readings for every active room and sensor pair into
+    /// MONITORAMENTO.
+    /// </summary>
+    public class GetDataApi : IJob
+    {
+        private BancoEntities db = new BancoEntities();
+
+        public void Execute(IJobExecutionContext context)
+        {
+            try
+            {
+                // Only rows where both SITUACAO and ATIVO are true are taken.
+                var listRooms = db.ROOM.Where(x => x.SITUACAO && x.ATIVO).ToList();
+                if (listRooms == null)
+                    throw new Exception("no exists room.");
+
+                var listSensors = db.SENSOR.Where(x => x.SITUACAO && x.ATIVO).ToList();
+                if (listSensors == null)
+                    throw new Exception("no exists room.");
+
+                // One request is sent per room and sensor pair, so 5 rooms and 4 sensors make 20
+                // calls per run.
+                foreach (var r in listRooms)
+                {
+                    foreach (var s in listSensors)
+                    {
+                        string datetime1 = new DateTime(2021, 1, 1, 0, 0, 0).ToString("yyyy-MM-ddTHH:mm:ssZ");
+                        string datetime2 = new DateTime(2021, 1, 1, 23, 59, 0).ToString("yyyy-MM-ddTHH:mm:ss");
+
+                        // The room key is NUMERO, followed by "-ZONA" when a zone is set; for
+                        // example 2.048 with zone A gives "2.048-A".
+                        string room = r.NUMERO;
+                        if(!string.IsNullOrEmpty(r.ZONA))
+                            room += "-" + r.ZONA;
+
+                        // The sensor's VALOR fills the metric segment of the path.
+                        string url = "https://api.usb.urbanobservatory.ac.uk/api/v2/sensors/timeseries/room-" + room + "/" + s.VALOR + "/raw/historic?startTime=" + datetime1 + "&endTime=" + datetime2;
+
+                        HttpClient client1 = new HttpClient();
+                        // .Result blocks the job thread until the response arrives, and any HTTP
+                        // failure ends the whole run.
+                        String res = client1.GetStringAsync(url).Result;
+
+                        // If the JSON has no historic or values, the next line throws, and the run
+                        // stops at that pair.
+                        TimeSeriesDto objTimeSeries = JsonConvert.DeserializeObject<TimeSeriesDto>(res);
+                        if (objTimeSeries != null && objTimeSeries.historic.values.Count() > 0)
+                        {
+                            foreach (var v in objTimeSeries.historic.values)
+                            {
+                                var monitoramento = new MONITORAMENTO();
+                                monitoramento.DATA_HORA = DateTime.Parse(v.time);
+                                monitoramento.ROOM_ID = r.ID;
+                                monitoramento.SENSOR_ID = s.ID;
+                                monitoramento.DURATION = v.duration;
+                                monitoramento.VALOR = v.value;
+
+                                db.MONITORAMENTO.Add(monitoramento);
+                                // Each reading is saved on its own, so readings saved before a
+                                // failure stay in the database.
+                                db.SaveChanges();
+                            }
+                        }
+                    }
+                }
+
+
+            }
+            catch (Exception)
+            {
+            }
+
+
+        }
+
+    }
+}
