@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Text.RegularExpressions;
 using System.Web.Mvc;
-using Welbevel.Auditoria;
 using Welbevel.CMS.Models;
 
 namespace Welbevel.CMS.Controllers

@@ -4,14 +4,9 @@ using System.Linq;
 using System.Web.Mvc;
 using Welbevel.CMS.Models;
 using System.Transactions;
-using System.Web.Optimization;
 using System.Text.RegularExpressions;
 using System.Net.Mail;
 using System.Web;
-using Welbevel.CMS.Notificacao.Indexsmart;
-using Welbevel.CMS.Notificacao.Plusmail;
-using Welbevel.Util.Email;
-using Welbevel.Notificacao.Indexsmart;
 using System.Web.UI;
 using Newtonsoft.Json;
 

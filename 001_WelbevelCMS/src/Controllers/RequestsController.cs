@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using Welbevel.Auth;
 using Welbevel.CMS.Models;
 using Welbevel.CMS.Models.Dto;
 using Welbevel.CMS.Helpers;

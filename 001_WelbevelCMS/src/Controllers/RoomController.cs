@@ -14,7 +14,6 @@ namespace Welbevel.CMS.Controllers
     using Welbevel.Util;
     using Welbevel.CMS.Helpers;
     using Welbevel.CMS.Models;
-    using Welbevel.CMS.Attribute;
 
     [AuditoriaAtribute]
     [AuthorizeUser(LoginPage = "~/home", Modulo = "modulo-room")]

@@ -12,7 +12,6 @@ using Welbevel.CMS.Helpers;
 using System.Transactions;
 using System.Text.RegularExpressions;
 using System.Net.Mail;
-using Welbevel.Notificacao.TaskScheduler.Services;
 
 namespace Welbevel.CMS.Controllers
 {

@@ -2,6 +2,7 @@ using Quartz;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Web;
 using Welbevel.CMS.Models;
 using Welbevel.Notificacao.Service;
@@ -16,7 +17,7 @@ namespace Welbevel.CMS.Jobs
     {
         private BancoEntities db = new BancoEntities();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using Quartz;
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net.Http;
 using System.Web;
 using Welbevel.CMS.Models;
@@ -18,7 +19,7 @@ namespace Welbevel.CMS.Jobs
     {
         private BancoEntities db = new BancoEntities();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -11,15 +11,15 @@ namespace Welbevel.CMS.Jobs
         /// </summary>
         public static void Start()
         {
-            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler();
-            scheduler.Start();
+            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler().Result;
+            scheduler.Start().Wait();
 
             IJobDetail job = JobBuilder.Create<EnviaEmailJob>().Build();
 
             // This fires every 30 seconds, at second 0 and second 30.
             ITrigger trigger = TriggerBuilder.Create().WithCronSchedule("0/30 * * * * ?").Build();
 
-            scheduler.ScheduleJob(job, trigger);
+            scheduler.ScheduleJob(job, trigger).Wait();
         }
 
     }

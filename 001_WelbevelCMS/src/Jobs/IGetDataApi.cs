@@ -11,8 +11,8 @@ namespace Welbevel.CMS.Jobs
         /// </summary>
         public static void Start()
         {
-            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler();
-            scheduler.Start();
+            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler().Result;
+            scheduler.Start().Wait();
 
             IJobDetail job = JobBuilder.Create<GetDataApi>().Build();
 
@@ -20,7 +20,7 @@ namespace Welbevel.CMS.Jobs
             // seconds.
             ITrigger trigger = TriggerBuilder.Create().WithCronSchedule("0/30 * * * * ?").Build();
 
-            scheduler.ScheduleJob(job, trigger);
+            scheduler.ScheduleJob(job, trigger).Wait();
         }
 
     }
