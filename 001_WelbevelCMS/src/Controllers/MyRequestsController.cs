@@ -160,7 +160,7 @@ namespace Welbevel.CMS.Controllers
             DateTime datIni = new DateTime(Convert.ToInt32(sDatIni[0]), Convert.ToInt32(sDatIni[1]), Convert.ToInt32(sDatIni[2]), Convert.ToInt32(sHorIni[0]), Convert.ToInt32(sHorIni[1]), 0);
             DateTime datFim = new DateTime(Convert.ToInt32(sDatFim[0]), Convert.ToInt32(sDatFim[1]), Convert.ToInt32(sDatFim[2]), Convert.ToInt32(sHorFim[0]), Convert.ToInt32(sHorFim[1]), 0);
 
-            var resultDb = db.Database.SqlQuery<RoomTimeDto>("CALL PROC_SEARCH({0}, {1}, {2}, {3})", roomId, sensorId, datIni.ToString("yyyy-MM-dd HH:mm:ss"), datFim.ToString("yyyy-MM-dd HH:mm:ss")).ToList();
+            var resultDb = db.Database.SqlQuery<RoomTimeDto>("CALL PROC_SEARCH({0}, {1}, {2}, {3}, {4})", roomId, sensorId, Convert.ToInt32(datIni.DayOfWeek) + 1, datIni.ToString("yyyy-MM-dd HH:mm:ss"), datFim.ToString("yyyy-MM-dd HH:mm:ss")).ToList();
             if (resultDb.Count() > 0)
             {
                 SEARCH_RESULT searchResult = new SEARCH_RESULT();

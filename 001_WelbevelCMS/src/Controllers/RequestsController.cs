@@ -69,7 +69,7 @@ namespace Welbevel.CMS.Controllers
             DateTime di = new DateTime(Convert.ToInt32(d1[0]), Convert.ToInt32(d1[1]), Convert.ToInt32(d1[2]), Convert.ToInt32(t1[0]), Convert.ToInt32(t1[1]), 0);
             DateTime df = new DateTime(Convert.ToInt32(d2[0]), Convert.ToInt32(d2[1]), Convert.ToInt32(d2[2]), Convert.ToInt32(t2[0]), Convert.ToInt32(t2[1]), 0);
 
-            List<RoomTimeDto> result = db.Database.SqlQuery<RoomTimeDto>("CALL PROC_SEARCH({0}, {1}, {2}, {3})", roomId, sensorId, di.ToString("yyyy-MM-dd HH:mm:ss"), df.ToString("yyyy-MM-dd HH:mm:ss")).ToList();
+            List<RoomTimeDto> result = db.Database.SqlQuery<RoomTimeDto>("CALL PROC_SEARCH({0}, {1}, {2}, {3}, {4})", roomId, sensorId, Convert.ToInt32(di.DayOfWeek) + 1, di.ToString("yyyy-MM-dd HH:mm:ss"), df.ToString("yyyy-MM-dd HH:mm:ss")).ToList();
 
             if (result.Count() > 0)
             {
