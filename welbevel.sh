@@ -5,7 +5,8 @@ cd "$(dirname "$0")"
 RAIZ=$(pwd)
 XUNIT=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 
-PACOTES="mono-complete mariadb-server"
+PACOTES="mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl"
+RUN=/tmp/welbevel
 
 install() {
   dpkg -s $PACOTES >/dev/null 2>&1 && return
@@ -30,10 +31,34 @@ build() {
   dotnet build "$RAIZ/tests/Welbevel.Tests/Welbevel.Tests.csproj" -nologo -v q
 }
 
-test() {
+# Sobe o site: MariaDB, fastcgi-mono-server4 e nginx em http://127.0.0.1:8080/
+start() {
   install
   build
   banco
+  stop
+  mkdir -p $RUN
+  MONO_MANAGED_WATCHER=disabled setsid fastcgi-mono-server4 --applications=/:"$RAIZ/001_WelbevelCMS/src" \
+    --socket=tcp:127.0.0.1:9000 --nonstop > $RUN/fastcgi.log 2>&1 < /dev/null &
+  echo $! > $RUN/fastcgi.pid
+  nginx -p "$RAIZ/001_WelbevelCMS/" -c "$RAIZ/001_WelbevelCMS/nginx.conf"
+  # A primeira requisicao roda o Application_Start (rotas e jobs do Quartz).
+  for i in $(seq 120); do
+    [ "$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:8080/home)" = 200 ] && { echo "Site em http://127.0.0.1:8080/"; return; }
+    sleep 1
+  done
+  echo "O site nao respondeu; veja $RUN/fastcgi.log"; return 1
+}
+
+stop() {
+  [ -f $RUN/nginx.pid ] && kill "$(cat $RUN/nginx.pid)" 2>/dev/null || true
+  [ -f $RUN/fastcgi.pid ] && kill "$(cat $RUN/fastcgi.pid)" 2>/dev/null || true
+  rm -f $RUN/nginx.pid $RUN/fastcgi.pid
+}
+
+test() {
+  start
+  trap stop EXIT
   mono "$XUNIT" "$RAIZ/tests/Welbevel.Tests/bin/Debug/net48/Welbevel.Tests.dll"
 }
 

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Welbevel.CMS.Models;
+using Welbevel.Util;
+
+// One test at a time: they share the site and its database, and under Mono two threads loading
+// the MySql.Data provider at once can fail ("Failed to find or load the registered .Net Framework
+// Data Provider").
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Welbevel.Tests
+{
+    /// <summary>
+    /// A browser session (cookies, antiforgery tokens, no automatic redirects) on the site that
+    /// welbevel.sh starts.
+    /// </summary>
+    public class Site
+    {
+        public const string Endereco = "http://127.0.0.1:8080";
+        private readonly HttpClient client;
+        public string Html { get; private set; }
+
+        public Site()
+        {
+            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = new Uri(Endereco) };
+        }
+
+        public HttpResponseMessage Get(string caminho)
+        {
+            return Ler(client.GetAsync(caminho).Result);
+        }
+
+        /// <summary>Posts the fields (name, value, name, value ...) with the token of the form at caminhoForm.</summary>
+        public HttpResponseMessage Post(string caminhoForm, string caminhoPost, params string[] campos)
+        {
+            var conteudo = new MultipartFormDataContent();
+            foreach (var campo in Campos(caminhoForm, campos))
+                conteudo.Add(new StringContent(campo.Value), campo.Key);
+            return Ler(client.PostAsync(caminhoPost, conteudo).Result);
+        }
+
+        /// <summary>As Post, with one file in the field arquivo.</summary>
+        public HttpResponseMessage PostArquivo(string caminhoForm, string caminhoPost, string nomeArquivo, byte[] arquivo, params string[] campos)
+        {
+            var conteudo = new MultipartFormDataContent();
+            foreach (var campo in Campos(caminhoForm, campos))
+                conteudo.Add(new StringContent(campo.Value), campo.Key);
+            conteudo.Add(new ByteArrayContent(arquivo), "arquivo", nomeArquivo);
+            return Ler(client.PostAsync(caminhoPost, conteudo).Result);
+        }
+
+        /// <summary>Follows redirects and returns the final page's HTML.</summary>
+        public string Seguir(HttpResponseMessage resposta)
+        {
+            while (resposta.StatusCode == HttpStatusCode.Found)
+                resposta = Get(resposta.Headers.Location.ToString());
+            return Html;
+        }
+
+        public string Pagina(string caminho)
+        {
+            return Seguir(Get(caminho));
+        }
+
+        public HttpResponseMessage Entrar(string login, string senha)
+        {
+            return Post("/home", "/home", "Login", login, "Senha", senha, "Lembrar", "false");
+        }
+
+        public static Site Admin()
+        {
+            var site = new Site();
+            site.Entrar("admin", "admin");
+            return site;
+        }
+
+        /// <summary>A new active user of the given profile (1 administrator, 2 plain), password "senha".</summary>
+        public static USUARIO NovoUsuario(int permissao)
+        {
+            var db = new BancoEntities();
+            string login = "u" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var usuario = new USUARIO { NOME = "Nome " + login, LOGIN = login, EMAIL = login + "@mailer.example", SENHA = Criptografia.CriptografarMD5("senha"), ATIVO = true, SITUACAO = true, DATAINC = DateTime.Now, PERMISSAO_ID = permissao };
+            db.USUARIO.Add(usuario);
+            db.SaveChanges();
+            return usuario;
+        }
+
+        private Dictionary<string, string> Campos(string caminhoForm, string[] campos)
+        {
+            var valores = new Dictionary<string, string>();
+            var token = Regex.Match(Pagina(caminhoForm), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"");
+            if (token.Success)
+                valores["__RequestVerificationToken"] = token.Groups[1].Value;
+            for (int i = 0; i < campos.Length; i += 2)
+                valores[campos[i]] = campos[i + 1];
+            return valores;
+        }
+
+        private HttpResponseMessage Ler(HttpResponseMessage resposta)
+        {
+            Html = WebUtility.HtmlDecode(resposta.Content.ReadAsStringAsync().Result);
+            return resposta;
+        }
+    }
+}
