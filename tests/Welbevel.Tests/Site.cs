@@ -89,15 +89,36 @@ namespace Welbevel.Tests
             return usuario;
         }
 
+        /// <summary>
+        /// What a browser sends from the page at caminhoForm: every input (hidden ones and the
+        /// antiforgery token too), textarea and selected option, then the fields given.
+        /// </summary>
         private Dictionary<string, string> Campos(string caminhoForm, string[] campos)
         {
             var valores = new Dictionary<string, string>();
-            var token = Regex.Match(Pagina(caminhoForm), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"");
-            if (token.Success)
-                valores["__RequestVerificationToken"] = token.Groups[1].Value;
+            string html = Pagina(caminhoForm);
+            foreach (Match input in Regex.Matches(html, "<input[^>]*>"))
+            {
+                string nome = Atributo(input.Value, "name"), tipo = Atributo(input.Value, "type");
+                if (nome != null && tipo != "file" && tipo != "checkbox" && !valores.ContainsKey(nome))
+                    valores[nome] = Atributo(input.Value, "value") ?? "";
+            }
+            foreach (Match area in Regex.Matches(html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>([^<]*)</textarea>"))
+                valores[area.Groups[1].Value] = area.Groups[2].Value.TrimStart('\r', '\n');
+            foreach (Match select in Regex.Matches(html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                var opcao = Regex.Match(select.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                valores[select.Groups[1].Value] = opcao.Success ? opcao.Groups[1].Value : Regex.Match(select.Groups[2].Value, "value=\"([^\"]*)\"").Groups[1].Value;
+            }
             for (int i = 0; i < campos.Length; i += 2)
                 valores[campos[i]] = campos[i + 1];
             return valores;
+        }
+
+        private static string Atributo(string tag, string nome)
+        {
+            var atributo = Regex.Match(tag, " " + nome + "=\"([^\"]*)\"");
+            return atributo.Success ? atributo.Groups[1].Value : null;
         }
 
         private HttpResponseMessage Ler(HttpResponseMessage resposta)

@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using Welbevel.CMS.Models;
+using Xunit;
+
+namespace Welbevel.Tests
+{
+    /// <summary>
+    /// Users, settings, rooms with their sensitive times and sensors, through their screens.
+    /// </summary>
+    public class AdminTests
+    {
+        private static string Novo(string prefixo)
+        {
+            return prefixo + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        [Fact]
+        public void UsuarioCriadoEntraESenhaEmBrancoNaEdicaoMantemASenha()
+        {
+            var admin = Site.Admin();
+            string login = Novo("u");
+            admin.Post("/Usuario/Create", "/Usuario/Create", "txtNome", "Nome " + login, "txtEmail", login + "@mailer.example", "txtLogin", login, "txtSenha", "segredo", "txtPermissao", "2");
+            Assert.Contains(login, admin.Pagina("/Usuario"));
+            int id = new BancoEntities().USUARIO.Where(o => o.LOGIN == login).Select(o => o.ID).Single();
+
+            Assert.Equal("/dashboard", new Site().Entrar(login, "segredo").Headers.Location.ToString());
+
+            admin.Post("/Usuario/Edit/" + id, "/Usuario/Edit/" + id, "txtNome", "Outro nome", "txtSenha", "");
+            Assert.Contains("Outro nome", admin.Pagina("/Usuario"));
+            Assert.Equal("/dashboard", new Site().Entrar(login, "segredo").Headers.Location.ToString());
+        }
+
+        [Fact]
+        public void UsuarioDesativadoSomeENaoEntraEReativadoVolta()
+        {
+            var usuario = Site.NovoUsuario(2);
+            var admin = Site.Admin();
+            admin.Pagina("/Usuario/Desativar/" + usuario.ID);
+            Assert.DoesNotContain(usuario.LOGIN, admin.Pagina("/Usuario"));
+            Assert.Equal(HttpStatusCode.OK, new Site().Entrar(usuario.LOGIN, "senha").StatusCode);
+
+            admin.Pagina("/Usuario/Ativar/" + usuario.ID);
+            Assert.Contains(usuario.LOGIN, admin.Pagina("/Usuario"));
+            Assert.Equal("/dashboard", new Site().Entrar(usuario.LOGIN, "senha").Headers.Location.ToString());
+        }
+
+        [Fact]
+        public void ConfiguracaoCriadaEditadaERemovida()
+        {
+            var admin = Site.Admin();
+            string chave = Novo("chave-");
+            admin.Post("/Settings/Create", "/Settings/Create", "CHAVE", chave, "VALOR", "primeiro");
+            var config = new BancoEntities().CONFIG.Single(o => o.CHAVE == chave);
+
+            admin.Post("/Settings/Edit/" + config.ID, "/Settings/Edit/" + config.ID, "VALOR", "segundo");
+            var editada = new BancoEntities().CONFIG.Find(config.ID);
+            Assert.Equal("segundo", editada.VALOR);
+            Assert.Equal(config.DATAINC, editada.DATAINC);
+            Assert.Contains("segundo", admin.Pagina("/Settings"));
+
+            admin.Pagina("/Settings/Delete/" + config.ID);
+            Assert.DoesNotContain(chave, admin.Pagina("/Settings"));
+        }
+
+        [Fact]
+        public void SalaGanhaSlugDoTituloEEditadaERemovida()
+        {
+            var admin = Site.Admin();
+            string numero = Novo("N");
+            admin.Post("/Room/Create", "/Room/Create", "NUMERO", numero, "TITULO", "Sala de Reunião " + numero);
+            var sala = new BancoEntities().ROOM.Single(o => o.NUMERO == numero);
+            Assert.Equal("sala-de-reuniao-" + numero.ToLower(), sala.SLUG);
+
+            admin.Post("/Room/Edit/" + sala.ID, "/Room/Edit", "TITULO", "Sala Nova " + numero);
+            var editada = new BancoEntities().ROOM.Find(sala.ID);
+            Assert.Equal("sala-nova-" + numero.ToLower(), editada.SLUG);
+            Assert.True(editada.SITUACAO);
+            Assert.Equal(sala.DATAINC, editada.DATAINC);
+
+            admin.Pagina("/Room/Delete/" + sala.ID);
+            Assert.DoesNotContain(numero, admin.Pagina("/Room"));
+        }
+
+        [Fact]
+        public void HorarioSensivelIncluidoListadoERemovido()
+        {
+            var admin = Site.Admin();
+            string numero = Novo("N"), sensor = Novo("Sensor ");
+            admin.Post("/Room/Create", "/Room/Create", "NUMERO", numero, "TITULO", "Sala " + numero);
+            admin.Post("/Sensor/Create", "/Sensor/Create", "TITULO", sensor, "VALOR", "co2");
+            var db = new BancoEntities();
+            int sala = db.ROOM.Single(o => o.NUMERO == numero).ID;
+            int sensorId = db.SENSOR.Single(o => o.TITULO == sensor).ID;
+
+            var resposta = admin.Post("/room/time/" + sala, "/Room/Time", "SENSOR_ID", sensorId.ToString(), "SEMANA", "4", "HORA_INI", "09:30", "HORA_FIM", "11:00");
+            Assert.Equal("/room/time/" + sala, resposta.Headers.Location.ToString());
+            string pagina = admin.Pagina("/room/time/" + sala);
+            Assert.Contains("<td>" + sensor + "</td><td>Wednesday</td>", pagina);
+            Assert.Contains("<td>09:30</td><td>11:00</td>", pagina);
+
+            int horario = new BancoEntities().ROOM_TIME.Single(o => o.ROOM_ID == sala).ID;
+            admin.Pagina("/Room/TimeDelete/" + horario);
+            Assert.DoesNotContain("Wednesday</td>", admin.Pagina("/room/time/" + sala));
+        }
+
+        [Fact]
+        public void SensorSoGuardaArquivoDeImagem()
+        {
+            var admin = Site.Admin();
+            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_WelbevelCMS/src/content/upload/servicos");
+            Func<int> arquivos = () => Directory.Exists(pasta) ? Directory.GetFiles(pasta).Length : 0;
+            int antes = arquivos();
+
+            admin.PostArquivo("/Sensor/Create", "/Sensor/Create", "notas.txt", Encoding.UTF8.GetBytes("texto"), "TITULO", Novo("Sensor "), "VALOR", "co2");
+            Assert.Equal(antes, arquivos());
+
+            admin.PostArquivo("/Sensor/Create", "/Sensor/Create", "foto.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 }, "TITULO", Novo("Sensor "), "VALOR", "co2");
+            Assert.Equal(antes + 1, arquivos());
+        }
+    }
+}
