@@ -5,7 +5,7 @@ cd "$(dirname "$0")"
 RAIZ=$(pwd)
 XUNIT=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 
-PACOTES="mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl"
+PACOTES="mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl python3"
 RUN=/tmp/welbevel
 
 install() {
@@ -31,13 +31,16 @@ build() {
   dotnet build "$RAIZ/tests/Welbevel.Tests/Welbevel.Tests.csproj" -nologo -v q
 }
 
-# Sobe o site: MariaDB, fastcgi-mono-server4 e nginx em http://127.0.0.1:8080/
+# Sobe o site: MariaDB, o stand-in da API dos sensores (porta 8090), fastcgi-mono-server4 e
+# nginx em http://127.0.0.1:8080/
 start() {
   install
   build
   banco
   stop
   mkdir -p $RUN
+  setsid /usr/bin/python3 "$RAIZ/stubs/sensor-api/sensor_api.py" 8090 > $RUN/sensor-api.log 2>&1 < /dev/null &
+  echo $! > $RUN/sensor-api.pid
   MONO_MANAGED_WATCHER=disabled setsid fastcgi-mono-server4 --applications=/:"$RAIZ/001_WelbevelCMS/src" \
     --socket=tcp:127.0.0.1:9000 --nonstop > $RUN/fastcgi.log 2>&1 < /dev/null &
   echo $! > $RUN/fastcgi.pid
@@ -52,8 +55,11 @@ start() {
 
 stop() {
   [ -f $RUN/nginx.pid ] && kill "$(cat $RUN/nginx.pid)" 2>/dev/null || true
-  [ -f $RUN/fastcgi.pid ] && kill "$(cat $RUN/fastcgi.pid)" 2>/dev/null || true
-  rm -f $RUN/nginx.pid $RUN/fastcgi.pid
+  for p in fastcgi sensor-api; do
+    [ -f $RUN/$p.pid ] && kill "$(cat $RUN/$p.pid)" 2>/dev/null || true
+  done
+  rm -f $RUN/*.pid
+  sleep 1
 }
 
 test() {

@@ -71,8 +71,9 @@ namespace Welbevel.Tests
         {
             var admin = Site.Admin();
             string numero = Novo("N");
-            admin.Post("/Room/Create", "/Room/Create", "NUMERO", numero, "TITULO", "Sala de Reunião " + numero);
-            var sala = new BancoEntities().ROOM.Single(o => o.NUMERO == numero);
+            admin.Post("/Room/Create", "/Room/Create", "NUMERO", "1.001", "TITULO", "Sala de Reunião " + numero);
+            string titulo = "Sala de Reunião " + numero;
+            var sala = new BancoEntities().ROOM.Single(o => o.TITULO == titulo);
             Assert.Equal("sala-de-reuniao-" + numero.ToLower(), sala.SLUG);
 
             admin.Post("/Room/Edit/" + sala.ID, "/Room/Edit", "TITULO", "Sala Nova " + numero);
@@ -82,7 +83,7 @@ namespace Welbevel.Tests
             Assert.Equal(sala.DATAINC, editada.DATAINC);
 
             admin.Pagina("/Room/Delete/" + sala.ID);
-            Assert.DoesNotContain(numero, admin.Pagina("/Room"));
+            Assert.DoesNotContain("Sala Nova " + numero, admin.Pagina("/Room"));
         }
 
         [Fact]
@@ -90,10 +91,11 @@ namespace Welbevel.Tests
         {
             var admin = Site.Admin();
             string numero = Novo("N"), sensor = Novo("Sensor ");
-            admin.Post("/Room/Create", "/Room/Create", "NUMERO", numero, "TITULO", "Sala " + numero);
+            admin.Post("/Room/Create", "/Room/Create", "NUMERO", "1.001", "TITULO", "Sala " + numero);
             admin.Post("/Sensor/Create", "/Sensor/Create", "TITULO", sensor, "VALOR", "co2");
             var db = new BancoEntities();
-            int sala = db.ROOM.Single(o => o.NUMERO == numero).ID;
+            string titulo = "Sala " + numero;
+            int sala = db.ROOM.Single(o => o.TITULO == titulo).ID;
             int sensorId = db.SENSOR.Single(o => o.TITULO == sensor).ID;
 
             var resposta = admin.Post("/room/time/" + sala, "/Room/Time", "SENSOR_ID", sensorId.ToString(), "SEMANA", "4", "HORA_INI", "09:30", "HORA_FIM", "11:00");

@@ -49,7 +49,7 @@ namespace Welbevel.Tests
         public void ProcSearchSoDevolveHorarioSensivelNoDiaNaHoraENasDatas()
         {
             var db = new BancoEntities();
-            var room = new ROOM { NUMERO = "T-" + Guid.NewGuid().ToString("N").Substring(0, 8), TITULO = "Sala teste", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1,
+            var room = new ROOM { NUMERO = "2.048", ZONA = "A", TITULO = "Sala teste", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1,
                 DATA_SENSIVEL_INI = new DateTime(2021, 1, 1), DATA_SENSIVEL_FIM = new DateTime(2021, 1, 31) };
             var sensor = new SENSOR { TITULO = "Sensor teste", VALOR = "co2", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1 };
             db.ROOM.Add(room);

@@ -34,7 +34,10 @@ namespace Welbevel.Tests
             return Ler(client.GetAsync(caminho).Result);
         }
 
-        /// <summary>Posts the fields (name, value, name, value ...) with the token of the form at caminhoForm.</summary>
+        /// <summary>
+        /// Posts the fields (name, value, name, value ...) over the form at caminhoForm, or over
+        /// the page last read when caminhoForm is null.
+        /// </summary>
         public HttpResponseMessage Post(string caminhoForm, string caminhoPost, params string[] campos)
         {
             var conteudo = new MultipartFormDataContent();
@@ -96,7 +99,7 @@ namespace Welbevel.Tests
         private Dictionary<string, string> Campos(string caminhoForm, string[] campos)
         {
             var valores = new Dictionary<string, string>();
-            string html = Pagina(caminhoForm);
+            string html = caminhoForm == null ? Html : Pagina(caminhoForm);
             foreach (Match input in Regex.Matches(html, "<input[^>]*>"))
             {
                 string nome = Atributo(input.Value, "name"), tipo = Atributo(input.Value, "type");

@@ -95,7 +95,7 @@ namespace Welbevel.CMS.Controllers
                 key += "-" + room.ZONA;
             }
 
-            var endpoint = $"https://api.usb.urbanobservatory.ac.uk/api/v2/sensors/timeseries/room-{key}/{sensor.VALOR}/raw/historic?startTime={datIni.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={datFim.ToString("yyyy-MM-ddTHH:mm:ss")}";
+            var endpoint = $"{System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"]}/api/v2/sensors/timeseries/room-{key}/{sensor.VALOR}/raw/historic?startTime={datIni.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={datFim.ToString("yyyy-MM-ddTHH:mm:ss")}";
 
             HttpClient req = new HttpClient();
             var result = req.GetStringAsync(endpoint).Result;
@@ -116,6 +116,7 @@ namespace Welbevel.CMS.Controllers
                     listMonitoramento.Add(m);
                 }
             }
+            _listM = listMonitoramento;
             ViewBag.Mensagem = null;
             ViewBag.Access = "allow";
             ViewBag.Dados = listMonitoramento;
@@ -198,7 +199,7 @@ namespace Welbevel.CMS.Controllers
                 key += "-" + room.ZONA;
             }
 
-            var endpoint = $"https://api.usb.urbanobservatory.ac.uk/api/v2/sensors/timeseries/room-{key}/{sensor.VALOR}/raw/historic?startTime={datIni.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={datFim.ToString("yyyy-MM-ddTHH:mm:ss")}";
+            var endpoint = $"{System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"]}/api/v2/sensors/timeseries/room-{key}/{sensor.VALOR}/raw/historic?startTime={datIni.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={datFim.ToString("yyyy-MM-ddTHH:mm:ss")}";
 
             HttpClient req = new HttpClient();
             var result = req.GetStringAsync(endpoint).Result;

@@ -108,7 +108,7 @@ namespace Welbevel.CMS.Controllers
                 idRoom = idRoom + "-" + room.ZONA;
             }
 
-            string url = $"https://api.usb.urbanobservatory.ac.uk/api/v2/sensors/timeseries/room-{idRoom}/{sensor.VALOR}/raw/historic?startTime={di.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={df.ToString("yyyy-MM-ddTHH:mm:ss")}";
+            string url = $"{System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"]}/api/v2/sensors/timeseries/room-{idRoom}/{sensor.VALOR}/raw/historic?startTime={di.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={df.ToString("yyyy-MM-ddTHH:mm:ss")}";
             HttpClient httpClient = new HttpClient();
             var response = httpClient.GetStringAsync(url).Result;
 

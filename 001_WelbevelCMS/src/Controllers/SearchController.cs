@@ -231,7 +231,7 @@ namespace Welbevel.CMS.Controllers
                     Number += "-" + room.ZONA;
                 }
 
-                string URL = "https://api.usb.urbanobservatory.ac.uk/api/v2/sensors/timeseries/room-" + Number + "/" + sensor.VALOR + "/raw/historic?startTime=" + dtIni.ToString("yyyy-MM-ddTHH:mm:ssZ") + "&endTime=" + dtFim.ToString("yyyy-MM-ddTHH:mm:ss");
+                string URL = System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"] + "/api/v2/sensors/timeseries/room-" + Number + "/" + sensor.VALOR + "/raw/historic?startTime=" + dtIni.ToString("yyyy-MM-ddTHH:mm:ssZ") + "&endTime=" + dtFim.ToString("yyyy-MM-ddTHH:mm:ss");
                 var httpClient = new HttpClient();
                 var html = httpClient.GetStringAsync(URL).Result;
 

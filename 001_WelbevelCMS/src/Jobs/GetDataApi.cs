@@ -48,7 +48,7 @@ namespace Welbevel.CMS.Jobs
                             room += "-" + r.ZONA;
 
                         // The sensor's VALOR fills the metric segment of the path.
-                        string url = "https://api.usb.urbanobservatory.ac.uk/api/v2/sensors/timeseries/room-" + room + "/" + s.VALOR + "/raw/historic?startTime=" + datetime1 + "&endTime=" + datetime2;
+                        string url = System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"] + "/api/v2/sensors/timeseries/room-" + room + "/" + s.VALOR + "/raw/historic?startTime=" + datetime1 + "&endTime=" + datetime2;
 
                         HttpClient client1 = new HttpClient();
                         // .Result blocks the job thread until the response arrives, and any HTTP
