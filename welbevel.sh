@@ -5,7 +5,7 @@ cd "$(dirname "$0")"
 RAIZ=$(pwd)
 XUNIT=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 
-PACOTES="mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl python3"
+PACOTES="mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl python3 python3-aiosmtpd"
 RUN=/tmp/welbevel
 
 install() {
@@ -29,16 +29,27 @@ banco() {
 build() {
   dotnet build "$RAIZ/001_WelbevelCMS/src/Welbevel.CMS.csproj" -nologo -v q
   dotnet build "$RAIZ/tests/Welbevel.Tests/Welbevel.Tests.csproj" -nologo -v q
+  dotnet build "$RAIZ/tests/Welbevel.Notificacao.Tests/Welbevel.Notificacao.Tests.csproj" -nologo -v q
 }
 
-# Sobe o site: MariaDB, o stand-in da API dos sensores (porta 8090), fastcgi-mono-server4 e
-# nginx em http://127.0.0.1:8080/
+# Servidor SMTP local (aiosmtpd do Debian, porta 2525): guarda o que recebe no Maildir $RUN/correio.
+correio() {
+  [ -f $RUN/smtp.pid ] && kill "$(cat $RUN/smtp.pid)" 2>/dev/null || true
+  mkdir -p $RUN
+  setsid /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox $RUN/correio \
+    > $RUN/smtp.log 2>&1 < /dev/null &
+  echo $! > $RUN/smtp.pid
+  sleep 1
+}
+
+# Sobe o site: MariaDB, o SMTP local, o stand-in da API dos sensores (porta 8090),
+# fastcgi-mono-server4 e nginx em http://127.0.0.1:8080/
 start() {
   install
   build
   banco
   stop
-  mkdir -p $RUN
+  correio
   setsid /usr/bin/python3 "$RAIZ/stubs/sensor-api/sensor_api.py" 8090 > $RUN/sensor-api.log 2>&1 < /dev/null &
   echo $! > $RUN/sensor-api.pid
   MONO_MANAGED_WATCHER=disabled setsid fastcgi-mono-server4 --applications=/:"$RAIZ/001_WelbevelCMS/src" \
@@ -55,7 +66,7 @@ start() {
 
 stop() {
   [ -f $RUN/nginx.pid ] && kill "$(cat $RUN/nginx.pid)" 2>/dev/null || true
-  for p in fastcgi sensor-api; do
+  for p in fastcgi sensor-api smtp; do
     [ -f $RUN/$p.pid ] && kill "$(cat $RUN/$p.pid)" 2>/dev/null || true
   done
   rm -f $RUN/*.pid
@@ -65,7 +76,8 @@ stop() {
 test() {
   start
   trap stop EXIT
-  mono "$XUNIT" "$RAIZ/tests/Welbevel.Tests/bin/Debug/net48/Welbevel.Tests.dll"
+  mono "$XUNIT" "$RAIZ/tests/Welbevel.Notificacao.Tests/bin/Debug/net48/Welbevel.Notificacao.Tests.dll" \
+    "$RAIZ/tests/Welbevel.Tests/bin/Debug/net48/Welbevel.Tests.dll"
 }
 
 "${1:-test}"

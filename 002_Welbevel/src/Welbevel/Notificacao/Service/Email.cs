@@ -28,7 +28,6 @@ namespace Welbevel.Notificacao.Service
 
             #region Envio das Areas de Email
             mailMessage.From = new MailAddress(objParamReq.NomeRemetente + "<" + objParamReq.EmailRemetente + ">");
-            mailMessage.To.Add(objEmailReq.EmailDestinatario);
             mailMessage.Priority = MailPriority.Normal;
             mailMessage.IsBodyHtml = true;
             mailMessage.Subject = objEmailReq.Assunto;
@@ -60,6 +59,7 @@ namespace Welbevel.Notificacao.Service
             {
                  try
                  {
+                     mailMessage.To.Add(objEmailReq.EmailDestinatario);
                      smtp.Send(mailMessage);
                      _enviado = true;
                  }
