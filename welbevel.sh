@@ -3,7 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 RAIZ=$(pwd)
-XUNIT=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 
 PACOTES="mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl python3 python3-aiosmtpd"
 RUN=/tmp/welbevel
@@ -76,7 +75,9 @@ stop() {
 test() {
   start
   trap stop EXIT
-  mono "$XUNIT" "$RAIZ/tests/Welbevel.Notificacao.Tests/bin/Debug/net48/Welbevel.Notificacao.Tests.dll" \
+  local pacotes=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+  mono "$pacotes/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+    "$RAIZ/tests/Welbevel.Notificacao.Tests/bin/Debug/net48/Welbevel.Notificacao.Tests.dll" \
     "$RAIZ/tests/Welbevel.Tests/bin/Debug/net48/Welbevel.Tests.dll"
 }
 
