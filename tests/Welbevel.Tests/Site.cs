@@ -40,19 +40,17 @@ namespace Welbevel.Tests
         /// </summary>
         public HttpResponseMessage Post(string caminhoForm, string caminhoPost, params string[] campos)
         {
-            var conteudo = new MultipartFormDataContent();
-            foreach (var campo in Campos(caminhoForm, campos))
-                conteudo.Add(new StringContent(campo.Value), campo.Key);
-            return Ler(client.PostAsync(caminhoPost, conteudo).Result);
+            return PostArquivo(caminhoForm, caminhoPost, null, null, campos);
         }
 
-        /// <summary>As Post, with one file in the field arquivo.</summary>
+        /// <summary>As Post, with one file (when arquivo is not null) in the field arquivo.</summary>
         public HttpResponseMessage PostArquivo(string caminhoForm, string caminhoPost, string nomeArquivo, byte[] arquivo, params string[] campos)
         {
             var conteudo = new MultipartFormDataContent();
             foreach (var campo in Campos(caminhoForm, campos))
                 conteudo.Add(new StringContent(campo.Value), campo.Key);
-            conteudo.Add(new ByteArrayContent(arquivo), "arquivo", nomeArquivo);
+            if (arquivo != null)
+                conteudo.Add(new ByteArrayContent(arquivo), "arquivo", nomeArquivo);
             return Ler(client.PostAsync(caminhoPost, conteudo).Result);
         }
 
