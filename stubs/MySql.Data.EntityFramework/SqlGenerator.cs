@@ -1,7 +1,8 @@
 // STAND-IN (see MySqlProviderServices.cs): writes MySQL SQL for EF's command trees. A relational
-// node becomes one SELECT where it can be merged into its input (Filter, Sort, Limit and Project
-// over a scan), else a derived table; ORDER BY is never left inside a derived table. Constants
-// and modification values become command parameters.
+// node is merged into the SELECT of its input where it can be (Filter, Sort, Limit and Project
+// over a scan), else its input becomes a derived table. Merging keeps a Sort's ORDER BY in the
+// outer SELECT, since MariaDB ignores ORDER BY in a derived table without LIMIT. Constants and
+// modification values become command parameters.
 using System;
 using System.Collections.Generic;
 using System.Data;
