@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Comandos do projeto: ./welbevel.sh install | test | start | stop
+# Comandos do projeto: ./welbevel.sh install | test | start | stop | correio
 set -euo pipefail
 cd "$(dirname "$0")"
 RAIZ=$(pwd)

@@ -49,15 +49,9 @@ namespace Welbevel.Tests
         public void ProcSearchSoDevolveHorarioSensivelNoDiaNaHoraENasDatas()
         {
             var db = new BancoEntities();
-            var room = new ROOM { NUMERO = "2.048", ZONA = "A", TITULO = "Sala teste", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1,
-                DATA_SENSIVEL_INI = new DateTime(2021, 1, 1), DATA_SENSIVEL_FIM = new DateTime(2021, 1, 31) };
-            var sensor = new SENSOR { TITULO = "Sensor teste", VALOR = "co2", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1 };
-            db.ROOM.Add(room);
-            db.SENSOR.Add(sensor);
-            db.SaveChanges();
-            // 2 = Monday, as SearchController numbers the weekdays.
-            db.ROOM_TIME.Add(new ROOM_TIME { ROOM_ID = room.ID, SENSOR_ID = sensor.ID, SEMANA = 2, HORA_INI = new TimeSpan(10, 0, 0), HORA_FIM = new TimeSpan(12, 0, 0), SITUACAO = true, DATAINC = DateTime.Now, USERINC = 1 });
-            db.SaveChanges();
+            ROOM room;
+            SENSOR sensor;
+            Site.NovaSalaSensivel(out room, out sensor);
 
             Func<int, string, string, int> busca = (semana, ini, fim) =>
                 db.Database.SqlQuery<RoomTimeDto>("CALL PROC_SEARCH({0}, {1}, {2}, {3}, {4})", room.ID, sensor.ID, semana, ini, fim).Count();

@@ -16,29 +16,21 @@ namespace Welbevel.Tests
         private readonly ROOM sala;
         private readonly SENSOR sensor;
 
-        /// <summary>A room the stand-in knows (2.048-A), sensitive in January 2021 on Mondays 10:00-12:00.</summary>
         public BuscaTests()
         {
-            var db = new BancoEntities();
-            string nome = Guid.NewGuid().ToString("N").Substring(0, 8);
-            sala = new ROOM { NUMERO = "2.048", ZONA = "A", TITULO = "Sala " + nome, SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1, DATA_SENSIVEL_INI = new DateTime(2021, 1, 1), DATA_SENSIVEL_FIM = new DateTime(2021, 1, 31) };
-            sensor = new SENSOR { TITULO = "CO2 " + nome, VALOR = "co2", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1 };
-            db.ROOM.Add(sala);
-            db.SENSOR.Add(sensor);
-            db.SaveChanges();
-            db.ROOM_TIME.Add(new ROOM_TIME { ROOM_ID = sala.ID, SENSOR_ID = sensor.ID, SEMANA = 2, HORA_INI = new TimeSpan(10, 0, 0), HORA_FIM = new TimeSpan(12, 0, 0), SITUACAO = true, DATAINC = DateTime.Now, USERINC = 1 });
-            db.SaveChanges();
+            Site.NovaSalaSensivel(out sala, out sensor);
         }
 
-        private string Buscar(Site site, string dataIni, string horaIni, string dataFim, string horaFim)
+        /// <summary>Posts the search form of the screen at caminho (Search, Requests or MyRequests).</summary>
+        private string Buscar(Site site, string caminho, string dataIni, string horaIni, string dataFim, string horaFim)
         {
-            return site.Seguir(site.Post("/Search", "/Search", "ROOM", sala.ID.ToString(), "SENSOR", sensor.ID.ToString(), "DATA_INI", dataIni, "TIME_INI", horaIni, "DATA_FIM", dataFim, "TIME_FIM", horaFim));
+            return site.Seguir(site.Post(caminho, caminho, "ROOM", sala.ID.ToString(), "SENSOR", sensor.ID.ToString(), "DATA_INI", dataIni, "TIME_INI", horaIni, "DATA_FIM", dataFim, "TIME_FIM", horaFim));
         }
 
         /// <summary>Asks for the withheld period 2021-01-01 08:00 .. 2021-01-04 (Monday) 11:00 and returns its request.</summary>
         private SEARCH_RESULT Solicitar(Site site, string motivo)
         {
-            Assert.Contains("its readings are restricted", Buscar(site, "2021-01-01", "08:00", "2021-01-04", "11:00"));
+            Assert.Contains("its readings are restricted", Buscar(site, "/Search", "2021-01-01", "08:00", "2021-01-04", "11:00"));
             site.Seguir(site.Post(null, "/Search/Requests", "MOTIVE", motivo));
             return new BancoEntities().SEARCH_RESULT.Single(o => o.MOTIVO == motivo);
         }
@@ -47,7 +39,7 @@ namespace Welbevel.Tests
         public void BuscaForaDoHorarioSensivelListaAsLeiturasDaJanelaEExporta()
         {
             var site = Site.Admin();
-            string pagina = Buscar(site, "2021-01-01", "10:00", "2021-01-01", "12:00");
+            string pagina = Buscar(site, "/Search", "2021-01-01", "10:00", "2021-01-01", "12:00");
             Assert.Contains("<td>2021-01-01 10:00:00</td><td>-3600.0</td><td>530.9</td>", pagina);
             Assert.Contains("<td>2021-01-01 12:00:00</td>", pagina);
             Assert.Contains("3 readings.", pagina);
@@ -82,7 +74,7 @@ namespace Welbevel.Tests
             string minhas = requerente.Pagina("/MyRequests");
             Assert.Contains("<td>" + motivo + "</td><td>Allowed</td>", minhas);
             // An earlier search on this screen must not be what is exported after viewing.
-            Assert.Contains("2 readings.", requerente.Seguir(requerente.Post("/MyRequests", "/MyRequests", "ROOM", sala.ID.ToString(), "SENSOR", sensor.ID.ToString(), "DATA_INI", "2021-01-02", "TIME_INI", "10:00", "DATA_FIM", "2021-01-02", "TIME_FIM", "11:00")));
+            Assert.Contains("2 readings.", Buscar(requerente, "/MyRequests", "2021-01-02", "10:00", "2021-01-02", "11:00"));
             string leituras = requerente.Pagina("/MyRequests/View/" + solicitacao.ID);
             Assert.Contains("Room: " + sala.TITULO, leituras);
             Assert.Contains("40 readings.", leituras);
@@ -90,7 +82,7 @@ namespace Welbevel.Tests
             Assert.Equal(1 + 40, Regex.Matches(requerente.Html, "<tr>").Count);
 
             // The POST search on Requests passes the period's weekday: Friday, not sensitive.
-            string busca = admin.Seguir(admin.Post("/Requests", "/Requests", "ROOM", sala.ID.ToString(), "SENSOR", sensor.ID.ToString(), "DATA_INI", "2021-01-01", "TIME_INI", "08:00", "DATA_FIM", "2021-01-04", "TIME_FIM", "11:00"));
+            string busca = Buscar(admin, "/Requests", "2021-01-01", "08:00", "2021-01-04", "11:00");
             Assert.Contains("40 readings.", busca);
         }
 
@@ -106,7 +98,7 @@ namespace Welbevel.Tests
             Site.Admin().Pagina("/Requests/Deny/" + solicitacao.ID);
             Assert.Contains("<td>" + motivo + "</td><td>Denied</td>", requerente.Pagina("/MyRequests"));
 
-            string aviso = requerente.Seguir(requerente.Post("/MyRequests", "/MyRequests", "ROOM", sala.ID.ToString(), "SENSOR", sensor.ID.ToString(), "DATA_INI", "2021-01-04", "TIME_INI", "10:30", "DATA_FIM", "2021-01-04", "TIME_FIM", "11:00"));
+            string aviso = Buscar(requerente, "/MyRequests", "2021-01-04", "10:30", "2021-01-04", "11:00");
             Assert.Contains("holds sensitive data", aviso);
             Assert.Equal(2, new BancoEntities().SEARCH_RESULT.Where(o => o.USUARIO_ID == usuario.ID).ToList().Count);
         }

@@ -91,6 +91,23 @@ namespace Welbevel.Tests
         }
 
         /// <summary>
+        /// A new room the sensor API stand-in knows (2.048-A) and a new co2 sensor, sensitive in
+        /// January 2021 on Mondays (2, as SearchController numbers the weekdays) 10:00-12:00.
+        /// </summary>
+        public static void NovaSalaSensivel(out ROOM sala, out SENSOR sensor)
+        {
+            var db = new BancoEntities();
+            string nome = Guid.NewGuid().ToString("N").Substring(0, 8);
+            sala = new ROOM { NUMERO = "2.048", ZONA = "A", TITULO = "Sala " + nome, SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1, DATA_SENSIVEL_INI = new DateTime(2021, 1, 1), DATA_SENSIVEL_FIM = new DateTime(2021, 1, 31) };
+            sensor = new SENSOR { TITULO = "CO2 " + nome, VALOR = "co2", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1 };
+            db.ROOM.Add(sala);
+            db.SENSOR.Add(sensor);
+            db.SaveChanges();
+            db.ROOM_TIME.Add(new ROOM_TIME { ROOM_ID = sala.ID, SENSOR_ID = sensor.ID, SEMANA = 2, HORA_INI = new TimeSpan(10, 0, 0), HORA_FIM = new TimeSpan(12, 0, 0), SITUACAO = true, DATAINC = DateTime.Now, USERINC = 1 });
+            db.SaveChanges();
+        }
+
+        /// <summary>
         /// What a browser sends from the page at caminhoForm: every input (hidden ones and the
         /// antiforgery token too), textarea and selected option, then the fields given.
         /// </summary>
