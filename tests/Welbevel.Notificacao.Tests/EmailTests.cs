@@ -83,12 +83,12 @@ namespace Welbevel.Tests
         public void EnviaEmailAnexoComArquivosPostados()
         {
             string destino = Endereco();
-            var arquivos = new List<HttpPostedFileBase> { new ArquivoPostado("relatorio.txt", "linha do relatorio") };
+            var arquivos = new List<HttpPostedFileBase> { new ArquivoPostado("relatorio.pdf", "linha do relatorio") };
 
             Assert.True(new NotificacaoService().EnviaEmailAnexo(Remetente, destino, "Com anexo", "Mensagem", arquivos));
             string mensagem = Recebido(destino, 5);
             Assert.Contains("Subject: Com anexo", mensagem);
-            Assert.Contains("relatorio.txt", mensagem);
+            Assert.Contains("content-type: application/pdf; name=relatorio.pdf", mensagem);
             Assert.Contains(Base64("linha do relatorio"), mensagem);
         }
     }

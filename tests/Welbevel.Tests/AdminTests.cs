@@ -39,11 +39,11 @@ namespace Welbevel.Tests
         {
             var usuario = Site.NovoUsuario(2);
             var admin = Site.Admin();
-            admin.Pagina("/Usuario/Desativar/" + usuario.ID);
+            admin.Post("/Usuario", "/Usuario/Desativar/" + usuario.ID);
             Assert.DoesNotContain(usuario.LOGIN, admin.Pagina("/Usuario"));
             Assert.Equal(HttpStatusCode.OK, new Site().Entrar(usuario.LOGIN, "senha").StatusCode);
 
-            admin.Pagina("/Usuario/Ativar/" + usuario.ID);
+            admin.Post("/Usuario", "/Usuario/Ativar/" + usuario.ID);
             Assert.Contains(usuario.LOGIN, admin.Pagina("/Usuario"));
             Assert.Equal("/dashboard", new Site().Entrar(usuario.LOGIN, "senha").Headers.Location.ToString());
         }
@@ -62,7 +62,7 @@ namespace Welbevel.Tests
             Assert.Equal(config.DATAINC, editada.DATAINC);
             Assert.Contains("segundo", admin.Pagina("/Settings"));
 
-            admin.Pagina("/Settings/Delete/" + config.ID);
+            admin.Post("/Settings", "/Settings/Delete/" + config.ID);
             Assert.DoesNotContain(chave, admin.Pagina("/Settings"));
         }
 
@@ -71,6 +71,9 @@ namespace Welbevel.Tests
         {
             var admin = Site.Admin();
             string numero = Novo("N");
+            // A date the binder can't read: nothing is added and the form comes back with a warning.
+            Assert.Equal(HttpStatusCode.OK, admin.Post("/Room/Create", "/Room/Create", "NUMERO", "1.001", "TITULO", "Sala de Reunião " + numero, "DATA_SENSIVEL_INI", "31/12/2021").StatusCode);
+            Assert.Contains("Verifique todos os campos obrigatórios", admin.Html);
             admin.Post("/Room/Create", "/Room/Create", "NUMERO", "1.001", "TITULO", "Sala de Reunião " + numero);
             string titulo = "Sala de Reunião " + numero;
             var sala = new BancoEntities().ROOM.Single(o => o.TITULO == titulo);
@@ -82,7 +85,7 @@ namespace Welbevel.Tests
             Assert.True(editada.SITUACAO);
             Assert.Equal(sala.DATAINC, editada.DATAINC);
 
-            admin.Pagina("/Room/Delete/" + sala.ID);
+            admin.Post("/Room", "/Room/Delete/" + sala.ID);
             Assert.DoesNotContain("Sala Nova " + numero, admin.Pagina("/Room"));
         }
 
@@ -105,7 +108,7 @@ namespace Welbevel.Tests
             Assert.Contains("<td>09:30</td><td>11:00</td>", pagina);
 
             int horario = new BancoEntities().ROOM_TIME.Single(o => o.ROOM_ID == sala).ID;
-            admin.Pagina("/Room/TimeDelete/" + horario);
+            admin.Post("/room/time/" + sala, "/Room/TimeDelete/" + horario);
             Assert.DoesNotContain("Wednesday</td>", admin.Pagina("/room/time/" + sala));
         }
 
@@ -120,8 +123,37 @@ namespace Welbevel.Tests
             admin.PostArquivo("/Sensor/Create", "/Sensor/Create", "notas.txt", Encoding.UTF8.GetBytes("texto"), "TITULO", Novo("Sensor "), "VALOR", "co2");
             Assert.Equal(antes, arquivos());
 
-            admin.PostArquivo("/Sensor/Create", "/Sensor/Create", "foto.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 }, "TITULO", Novo("Sensor "), "VALOR", "co2");
+            string titulo = Novo("Sensor ");
+            admin.PostArquivo("/Sensor/Create", "/Sensor/Create", "foto.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 }, "TITULO", titulo, "VALOR", "co2");
             Assert.Equal(antes + 1, arquivos());
+
+            // The saved image is the sensor's own: its edit page shows it, and an edit without a
+            // new file keeps it.
+            var sensor = new BancoEntities().SENSOR.Single(o => o.TITULO == titulo);
+            Assert.EndsWith(".png", sensor.IMAGEM_PRINCIPAL);
+            Assert.Contains("/content/upload/servicos/" + sensor.IMAGEM_PRINCIPAL + "\"", admin.Pagina("/Sensor/Edit/" + sensor.ID));
+            admin.Post(null, "/Sensor/Edit", "DESCRICAO", "editado");
+            Assert.Equal(sensor.IMAGEM_PRINCIPAL, new BancoEntities().SENSOR.Find(sensor.ID).IMAGEM_PRINCIPAL);
+        }
+
+        [Fact]
+        public void SalaSoGuardaImagemEMostraNaEdicao()
+        {
+            var admin = Site.Admin();
+            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_WelbevelCMS/src/content/upload/servicos");
+            Func<int> arquivos = () => Directory.Exists(pasta) ? Directory.GetFiles(pasta).Length : 0;
+            int antes = arquivos();
+            string texto = Novo("Sala "), imagem = Novo("Sala ");
+
+            admin.PostArquivo("/Room/Create", "/Room/Create", "notas.txt", Encoding.UTF8.GetBytes("texto"), "NUMERO", "1.001", "TITULO", texto);
+            Assert.Equal(antes, arquivos());
+            Assert.Null(new BancoEntities().ROOM.Single(o => o.TITULO == texto).IMAGEM_PRINCIPAL);
+
+            admin.PostArquivo("/Room/Create", "/Room/Create", "planta.jpg", new byte[] { 0xFF, 0xD8, 0xFF }, "NUMERO", "1.001", "TITULO", imagem);
+            Assert.Equal(antes + 1, arquivos());
+            var sala = new BancoEntities().ROOM.Single(o => o.TITULO == imagem);
+            Assert.True(File.Exists(Path.Combine(pasta, sala.IMAGEM_PRINCIPAL)));
+            Assert.Contains("/content/upload/servicos/" + sala.IMAGEM_PRINCIPAL + "\"", admin.Pagina("/Room/Edit/" + sala.ID));
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Welbevel.Tests
 
             var admin = Site.Admin();
             Assert.Contains(motivo, admin.Pagina("/Requests"));
-            admin.Pagina("/Requests/Allow/" + solicitacao.ID);
+            admin.Post("/Requests", "/Requests/Allow/" + solicitacao.ID);
 
             string minhas = requerente.Pagina("/MyRequests");
             Assert.Contains("<td>" + motivo + "</td><td>Allowed</td>", minhas);
@@ -78,6 +78,11 @@ namespace Welbevel.Tests
             string leituras = requerente.Pagina("/MyRequests/View/" + solicitacao.ID);
             Assert.Contains("Room: " + sala.TITULO, leituras);
             Assert.Contains("40 readings.", leituras);
+            // Another user's search on this screen in between is not what this user exports.
+            var outro = new Site();
+            outro.Entrar(Site.NovoUsuario(2).LOGIN, "senha");
+            Solicitar(outro, "Outro " + Guid.NewGuid());
+            Assert.Contains("2 readings.", Buscar(outro, "/MyRequests", "2021-01-02", "10:00", "2021-01-02", "11:00"));
             requerente.Get("/MyRequests/Export");
             Assert.Equal(1 + 40, Regex.Matches(requerente.Html, "<tr>").Count);
 
@@ -95,7 +100,7 @@ namespace Welbevel.Tests
             string motivo = "Negar " + Guid.NewGuid();
             var solicitacao = Solicitar(requerente, motivo);
 
-            Site.Admin().Pagina("/Requests/Deny/" + solicitacao.ID);
+            Site.Admin().Post("/Requests", "/Requests/Deny/" + solicitacao.ID);
             Assert.Contains("<td>" + motivo + "</td><td>Denied</td>", requerente.Pagina("/MyRequests"));
 
             string aviso = Buscar(requerente, "/MyRequests", "2021-01-04", "10:30", "2021-01-04", "11:00");
@@ -104,16 +109,29 @@ namespace Welbevel.Tests
         }
 
         [Fact]
-        public void ImportacaoPreencheMonitoramentoEmUmMinuto()
+        public void ImportacaoTrazAsLeiturasNovasUmaVezEPassaPorMetricaDesconhecida()
         {
-            MONITORAMENTO leitura = null;
-            for (int i = 0; i < 60 && leitura == null; i++)
+            // The API answers 404 for this metric, for every room: those pairs fail, the rest go on.
+            var db = new BancoEntities();
+            var desconhecido = new SENSOR { TITULO = "Umidade " + sala.TITULO, VALOR = "umidade", SITUACAO = true, ATIVO = true, DATAINC = DateTime.Now, USERINC = 1 };
+            db.SENSOR.Add(desconhecido);
+            db.SaveChanges();
+            try
             {
-                leitura = new BancoEntities().MONITORAMENTO.Where(o => o.DATA_HORA == new DateTime(2021, 1, 1, 10, 0, 0)).FirstOrDefault();
-                if (leitura == null)
+                Func<DateTime, int> leituras = hora => new BancoEntities().MONITORAMENTO.Where(o => o.ROOM_ID == sala.ID && o.SENSOR_ID == sensor.ID && o.DATA_HORA == hora).ToList().Count;
+                for (int i = 0; i < 150 && leituras(new DateTime(2021, 1, 2, 10, 0, 0)) == 0; i++)
                     Thread.Sleep(1000);
+                Assert.Equal(1, leituras(new DateTime(2021, 1, 2, 10, 0, 0)));
+
+                // The job runs every 30 seconds: the next run adds nothing already stored.
+                Thread.Sleep(31000);
+                Assert.Equal(1, leituras(new DateTime(2021, 1, 1, 10, 0, 0)));
             }
-            Assert.NotNull(leitura);
+            finally
+            {
+                desconhecido.ATIVO = false;
+                db.SaveChanges();
+            }
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Welbevel.Tests
             db.SEARCH_RESULT.Add(solicitacao);
             db.SaveChanges();
 
-            Site.Admin().Pagina("/Requests/Allow/" + solicitacao.ID);
+            Site.Admin().Post("/Requests", "/Requests/Allow/" + solicitacao.ID);
 
             Assert.Contains("Subject: Query permission APPROVED", Recebido(usuario.EMAIL, 40));
             var envio = new BancoEntities().ENVIO_EMAIL.Single(o => o.DESTINATARIO == usuario.EMAIL);

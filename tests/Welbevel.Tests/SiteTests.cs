@@ -69,7 +69,7 @@ namespace Welbevel.Tests
         {
             var usuario = Site.NovoUsuario(2);
             var site = Site.Admin();
-            site.Get("/Usuario/Desativar/" + usuario.ID);
+            site.Post("/Usuario", "/Usuario/Desativar/" + usuario.ID);
             Assert.Contains(string.Format("admin(1) DISABLED USER ({0} {1})", usuario.ID, usuario.NOME), site.Pagina("/Log"));
         }
     }

@@ -28,9 +28,11 @@ namespace Welbevel.CMS.Controllers
 
             // The database save is synchronous, so if it fails the exception stops the action from
             // running.
-            var context = new BancoEntities();
-            context.AUDITORIA.Add(auditoria);
-            context.SaveChanges();
+            using (var context = new BancoEntities())
+            {
+                context.AUDITORIA.Add(auditoria);
+                context.SaveChanges();
+            }
             
             base.OnActionExecuting(filterContext);
         }

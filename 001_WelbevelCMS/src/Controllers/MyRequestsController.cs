@@ -14,7 +14,11 @@ namespace Welbevel.CMS.Controllers
     [AuditoriaAtribute, AuthorizeUser(LoginPage = "~/home", Modulo = "modulo-my-request")]
     public class MyRequestsController : Controller
     {
-        private static List<MONITORAMENTO> _listM = new List<MONITORAMENTO>();
+        private List<MONITORAMENTO> _listM
+        {
+            get { return (Session["MONITORAMENTO"] as List<MONITORAMENTO>) ?? new List<MONITORAMENTO>(); }
+            set { Session["MONITORAMENTO"] = value; }
+        }
 
         private BancoEntities db = new BancoEntities();
         public MyRequestsController()
@@ -46,6 +50,10 @@ namespace Welbevel.CMS.Controllers
         {
             int userId = ((USUARIO)Session["USUARIO"]).ID;
             var searchResult = db.SEARCH_RESULT.Where(o=>o.ID == id && o.USUARIO_ID == userId).FirstOrDefault();
+            if (searchResult == null)
+            {
+                return HttpNotFound();
+            }
 
             ViewBag.ListRoom = db.ROOM.Where(x => x.ATIVO && x.SITUACAO)
                                    .Select(x => new SelectListItem
@@ -97,8 +105,11 @@ namespace Welbevel.CMS.Controllers
 
             var endpoint = $"{System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"]}/api/v2/sensors/timeseries/room-{key}/{sensor.VALOR}/raw/historic?startTime={datIni.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={datFim.ToString("yyyy-MM-ddTHH:mm:ss")}";
 
-            HttpClient req = new HttpClient();
-            var result = req.GetStringAsync(endpoint).Result;
+            string result;
+            using (HttpClient req = new HttpClient())
+            {
+                result = req.GetStringAsync(endpoint).Result;
+            }
             TimeSeriesDto timeSeries = JsonConvert.DeserializeObject<TimeSeriesDto>(result);
 
             List<MONITORAMENTO> listMonitoramento = new List<MONITORAMENTO>();
@@ -201,8 +212,11 @@ namespace Welbevel.CMS.Controllers
 
             var endpoint = $"{System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"]}/api/v2/sensors/timeseries/room-{key}/{sensor.VALOR}/raw/historic?startTime={datIni.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={datFim.ToString("yyyy-MM-ddTHH:mm:ss")}";
 
-            HttpClient req = new HttpClient();
-            var result = req.GetStringAsync(endpoint).Result;
+            string result;
+            using (HttpClient req = new HttpClient())
+            {
+                result = req.GetStringAsync(endpoint).Result;
+            }
             TimeSeriesDto timeSeries = JsonConvert.DeserializeObject<TimeSeriesDto>(result);
 
             List<MONITORAMENTO> listMonitoramento = new List<MONITORAMENTO>();

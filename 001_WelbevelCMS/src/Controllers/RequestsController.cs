@@ -109,8 +109,11 @@ namespace Welbevel.CMS.Controllers
             }
 
             string url = $"{System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"]}/api/v2/sensors/timeseries/room-{idRoom}/{sensor.VALOR}/raw/historic?startTime={di.ToString("yyyy-MM-ddTHH:mm:ssZ")}&endTime={df.ToString("yyyy-MM-ddTHH:mm:ss")}";
-            HttpClient httpClient = new HttpClient();
-            var response = httpClient.GetStringAsync(url).Result;
+            string response;
+            using (HttpClient httpClient = new HttpClient())
+            {
+                response = httpClient.GetStringAsync(url).Result;
+            }
 
             TimeSeriesDto dataSource = JsonConvert.DeserializeObject<TimeSeriesDto>(response);
             List<MONITORAMENTO> listData = new List<MONITORAMENTO>();
@@ -139,12 +142,12 @@ namespace Welbevel.CMS.Controllers
             return View();
         }
 
-        [HttpGet]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Allow(int id)
         {
             try
             {
-                BancoEntities banco = new BancoEntities();
+                BancoEntities banco = db;
 
                 var query = banco.SEARCH_RESULT.Where(o => o.ID == id).FirstOrDefault();
 
@@ -188,12 +191,12 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Deny(int id)
         {
             try
             {
-                BancoEntities banco = new BancoEntities();
+                BancoEntities banco = db;
 
                 var query = banco.SEARCH_RESULT.Where(o => o.ID == id).FirstOrDefault();
 

@@ -14,6 +14,7 @@ namespace Welbevel.CMS.Controllers
     using Welbevel.Util;
     using Welbevel.CMS.Helpers;
     using Welbevel.CMS.Models;
+    using Welbevel.CMS.Models.Dto;
 
     [AuditoriaAtribute]
     [AuthorizeUser(LoginPage = "~/home", Modulo = "modulo-room")]
@@ -57,7 +58,7 @@ namespace Welbevel.CMS.Controllers
             return View();
         }
 
-        [HttpPost, ValidateInput(false)]
+        [HttpPost, ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Create(FormCollection form, ROOM blog, HttpPostedFileBase arquivo)
         {
             try
@@ -73,7 +74,7 @@ namespace Welbevel.CMS.Controllers
                         blog.SITUACAO = true;
                         blog.USERINC = ((USUARIO)Session["USUARIO"]).ID;
 
-                        if (arquivo != null)
+                        if (arquivo != null && SensorController.IsImagem(arquivo.FileName))
                         {
                             string caminho = WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/";
 
@@ -85,12 +86,18 @@ namespace Welbevel.CMS.Controllers
                             string nomeArquivo = Guid.NewGuid().ToString() + Path.GetExtension(arquivo.FileName);
                             string salvarComo = Server.MapPath(caminho + nomeArquivo);
                             arquivo.SaveAs(salvarComo);
+                            blog.IMAGEM_PRINCIPAL = nomeArquivo;
                         }
 
                         db.ROOM.Add(blog);
                         db.SaveChanges();
 
                         scope.Complete();
+                    }
+                    else
+                    {
+                        ViewData["ATENCAO"] = ResourceMessage.MensagemAtencaoCreate;
+                        return View(blog);
                     }
 
                     ///mensagem
@@ -129,8 +136,7 @@ namespace Welbevel.CMS.Controllers
                 lista.Add(new SelectListItem { Value = "false", Text = "Inactive" });
                 ViewBag.ListaAtivo = new SelectList(lista, "Value", "Text", noticia.ATIVO);
 
-                var img = db.BLOG.Where(o => o.ID == noticia.ID).FirstOrDefault();
-                if (img != null) ViewBag.ImagemPrincipal = img.IMAGEM_PRINCIPAL;
+                if (noticia.IMAGEM_PRINCIPAL != null) ViewBag.ImagemPrincipal = Url.Content(WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/" + noticia.IMAGEM_PRINCIPAL);
 
                 return View(noticia);
             }
@@ -140,7 +146,7 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        [HttpPost, ValidateInput(false)]
+        [HttpPost, ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Edit(FormCollection form, ROOM noticia, HttpPostedFileBase arquivo)
         {
 
@@ -155,7 +161,7 @@ namespace Welbevel.CMS.Controllers
                     noticia.USERALT = ((USUARIO)Session["USUARIO"]).ID;
                     noticia.DATAALT = DateTime.Now;
                     
-                    if (arquivo != null)
+                    if (arquivo != null && SensorController.IsImagem(arquivo.FileName))
                     {
                         string caminho = WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/";
 
@@ -167,9 +173,10 @@ namespace Welbevel.CMS.Controllers
                         string nomeArquivo = Guid.NewGuid().ToString() + Path.GetExtension(arquivo.FileName);
                         string salvarComo = Server.MapPath(caminho + nomeArquivo);
                         arquivo.SaveAs(salvarComo);
+                        noticia.IMAGEM_PRINCIPAL = nomeArquivo;
                     }
 
-                    var busca = db.BLOG.Where(x => x.SLUG == noticia.SLUG && x.ID != noticia.ID).FirstOrDefault();
+                    var busca = db.ROOM.Where(x => x.SLUG == noticia.SLUG && x.ID != noticia.ID).FirstOrDefault();
                     if (busca != null)
                     {
                         noticia.SLUG = noticia.SLUG + "_" + noticia.ID.ToString();
@@ -223,7 +230,7 @@ namespace Welbevel.CMS.Controllers
             return View();
         }
         
-        [HttpPost, ValidateInput(false)]
+        [HttpPost, ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Time(ROOM_TIME model, FormCollection form)
         {
             try
@@ -254,12 +261,12 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult TimeDelete(int id)
         {
             try
             {
-                BancoEntities banco = new BancoEntities();
+                BancoEntities banco = db;
                 ROOM_TIME lista = banco.ROOM_TIME.Where(o => o.ID == id).FirstOrDefault();
                 if (lista != null)
                 {
@@ -292,12 +299,12 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             try
             {
-                BancoEntities banco = new BancoEntities();
+                BancoEntities banco = db;
                 ROOM lista = banco.ROOM.Where(o => o.ID == id).FirstOrDefault();
                 if (lista != null)
                 {

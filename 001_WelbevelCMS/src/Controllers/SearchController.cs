@@ -232,8 +232,11 @@ namespace Welbevel.CMS.Controllers
                 }
 
                 string URL = System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"] + "/api/v2/sensors/timeseries/room-" + Number + "/" + sensor.VALOR + "/raw/historic?startTime=" + dtIni.ToString("yyyy-MM-ddTHH:mm:ssZ") + "&endTime=" + dtFim.ToString("yyyy-MM-ddTHH:mm:ss");
-                var httpClient = new HttpClient();
-                var html = httpClient.GetStringAsync(URL).Result;
+                string html;
+                using (var httpClient = new HttpClient())
+                {
+                    html = httpClient.GetStringAsync(URL).Result;
+                }
 
                 data = Newtonsoft.Json.JsonConvert.DeserializeObject<TimeSeriesDto>(html);
 
@@ -267,7 +270,7 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        [HttpPost, ValidateInput(false)]
+        [HttpPost, ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Requests(FormCollection form)
         {
             var result = new SEARCH_RESULT();

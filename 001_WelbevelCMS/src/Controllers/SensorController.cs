@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using Welbevel.CMS.Models;
+using Welbevel.CMS.Models.Dto;
 using Welbevel.CMS.Helpers;
 using System.Web.Configuration;
 using System.Net.Mail;
@@ -65,7 +66,7 @@ namespace Welbevel.CMS.Controllers
         }
 
         [HttpPost]
-        [ValidateInput(false)]
+        [ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Create(FormCollection form, SENSOR blog, HttpPostedFileBase arquivo)
         {
             try
@@ -96,11 +97,17 @@ namespace Welbevel.CMS.Controllers
                             string pathArq = Server.MapPath(path + arquivoDir);
 
                             arquivo.SaveAs(pathArq);
+                            blog.IMAGEM_PRINCIPAL = arquivoDir;
                         }
 
                         db.SENSOR.Add(blog);
                         db.SaveChanges();
                         scope.Complete();
+                    }
+                    else
+                    {
+                        ViewData["ATENCAO"] = ResourceMessage.MensagemAtencaoCreate;
+                        return View(blog);
                     }
 
                     TempData["SUCESSO"] = "Item adicionado com sucesso!";
@@ -141,10 +148,9 @@ namespace Welbevel.CMS.Controllers
 
                 ViewBag.ListaAtivo = new SelectList(Items, "Value", "Text", noticia.ATIVO);
 
-                var blog = db.BLOG.Where(o => o.ID == noticia.ID).FirstOrDefault();
-                if (blog != null)
+                if (noticia.IMAGEM_PRINCIPAL != null)
                 {
-                    ViewBag.ImagemPrincipal = blog.IMAGEM_PRINCIPAL;
+                    ViewBag.ImagemPrincipal = Url.Content(WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/" + noticia.IMAGEM_PRINCIPAL);
                 }
 
                 return View(noticia);
@@ -156,7 +162,7 @@ namespace Welbevel.CMS.Controllers
         }
 
         [HttpPost]
-        [ValidateInput(false)]
+        [ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Edit(FormCollection form, SENSOR noticia, HttpPostedFileBase arquivo)
         {
             try
@@ -186,9 +192,10 @@ namespace Welbevel.CMS.Controllers
                         string pathArq = Server.MapPath(path + arquivoDir);
 
                         arquivo.SaveAs(pathArq);
+                        noticia.IMAGEM_PRINCIPAL = arquivoDir;
                     }
 
-                    var existe = db.BLOG.Where(x => x.SLUG == noticia.SLUG && x.ID != noticia.ID).FirstOrDefault();
+                    var existe = db.SENSOR.Where(x => x.SLUG == noticia.SLUG && x.ID != noticia.ID).FirstOrDefault();
                     if (existe != null)
                     {
                         noticia.SLUG = noticia.SLUG + "_" + noticia.ID.ToString();
@@ -226,12 +233,12 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             try
             {
-                BancoEntities _banco = new BancoEntities();
+                BancoEntities _banco = db;
                 var _data = _banco.SENSOR.Where(o => o.ID == id).FirstOrDefault();
 
                 if (_data != null)
@@ -265,7 +272,7 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        private static bool IsImagem(string nomeArquivo)
+        internal static bool IsImagem(string nomeArquivo)
         {
             string extensao = Path.GetExtension(nomeArquivo ?? string.Empty);
             if (string.IsNullOrEmpty(extensao))

@@ -150,8 +150,8 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        // GET: Settings/Delete/5
-        [HttpGet]
+        // POST: Settings/Delete/5
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             try

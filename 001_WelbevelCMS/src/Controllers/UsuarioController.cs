@@ -82,7 +82,7 @@ namespace Welbevel.CMS.Controllers
         //
         // POST: 
         [HttpPost]
-        [ValidateInput(false)]
+        [ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Create(FormCollection form)
         {
             try
@@ -184,7 +184,7 @@ namespace Welbevel.CMS.Controllers
         //
         // POST: 
         [HttpPost]
-        [ValidateInput(false)]
+        [ValidateInput(false), ValidateAntiForgeryToken]
         public ActionResult Edit(int id, FormCollection form)
         {
             try
@@ -232,6 +232,7 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Desativar(int id)
         {
             try
@@ -274,6 +275,7 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Ativar(int id)
         {
             try
@@ -330,6 +332,11 @@ namespace Welbevel.CMS.Controllers
             return existe;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            db.Dispose();
+            base.Dispose(disposing);
+        }
 
     }
 

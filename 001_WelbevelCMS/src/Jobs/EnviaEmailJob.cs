@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
+using Welbevel.CMS.Helpers;
 using Welbevel.CMS.Models;
 using Welbevel.Notificacao.Service;
 
@@ -28,28 +29,42 @@ namespace Welbevel.CMS.Jobs
 
                 foreach (var e in emails)
                 {
-                    string mensagem = e.MENSAGEM;
-                    string emailFrom = e.REMETENTE;
-                    string emailTo = e.DESTINATARIO;
-                    string assunto = e.ASSUNTO;
-
-
-                    var notificacoService = new NotificacaoService();
-
-                    var resultado = notificacoService.EnviaEmail(emailFrom, emailTo, assunto, mensagem);
-                    // A failed send leaves the row unsent, so the next run tries it again.
-                    if (resultado)
+                    try
                     {
-                        e.ENVIADO = true;
-                        e.DATA_ENVIO = DateTime.Now;
-                        // Each success is saved straight away, so an exception later in the loop
-                        // does not undo rows already sent.
-                        db.SaveChanges();
+                        string mensagem = e.MENSAGEM;
+                        string emailFrom = e.REMETENTE;
+                        string emailTo = e.DESTINATARIO;
+                        string assunto = e.ASSUNTO;
+
+
+                        var notificacoService = new NotificacaoService();
+
+                        var resultado = notificacoService.EnviaEmail(emailFrom, emailTo, assunto, mensagem);
+                        // A failed send leaves the row unsent, so the next run tries it again.
+                        if (resultado)
+                        {
+                            e.ENVIADO = true;
+                            e.DATA_ENVIO = DateTime.Now;
+                            // Each success is saved straight away, so an exception later in the loop
+                            // does not undo rows already sent.
+                            db.SaveChanges();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A row that can't be sent (a malformed address, say) is logged and the
+                        // run goes on with the next one.
+                        Functions.SaveLogError(string.Format("EnviaEmailJob ENVIO_EMAIL {0} - {1}", e.ID, ex.Message));
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Functions.SaveLogError("EnviaEmailJob - " + ex.Message);
+            }
+            finally
+            {
+                db.Dispose();
             }
 
 

@@ -1,8 +1,8 @@
 namespace Welbevel.CMS.Models
 {
     /// <summary>
-    /// Room and sensor edits look up a BLOG with the same ID for its main image, and check SLUG
-    /// against it.
+    /// Only named by BancoEntities; rooms and sensors keep their own IMAGEM_PRINCIPAL and check
+    /// SLUG against their own table.
     /// </summary>
     public class BLOG
     {

@@ -31,6 +31,7 @@ namespace Welbevel.CMS.Models
         /// SLUG is a free string, and nothing here keeps it unique.
         /// </summary>
         public string SLUG { get; set; }
+        public string IMAGEM_PRINCIPAL { get; set; }
         public bool SITUACAO { get; set; }
         /// <summary>
         /// ATIVO and SITUACAO are independent flags.

@@ -22,6 +22,7 @@ namespace Welbevel.CMS.Models
         public string VALOR { get; set; }
         public string DESCRICAO { get; set; }
         public string SLUG { get; set; }
+        public string IMAGEM_PRINCIPAL { get; set; }
         public bool SITUACAO { get; set; }
         /// <summary>
         /// ATIVO and SITUACAO are separate flags, and changing one leaves the other as is.

@@ -70,6 +70,7 @@ namespace Welbevel.Notificacao.Service
                  finally
                  {
                      mailMessage.Dispose();
+                     smtp.Dispose();
                  }
             }
 
@@ -94,6 +95,11 @@ namespace Welbevel.Notificacao.Service
             catch (Exception )
             {
                 return false;
+            }
+            finally
+            {
+                email.Dispose();
+                smtpClient.Dispose();
             }
         }
 
@@ -124,6 +130,11 @@ namespace Welbevel.Notificacao.Service
             {
                 throw new Exception(ex.Message);
             }
+            finally
+            {
+                msgEmail.Dispose();
+                clientMail.Dispose();
+            }
             return true;
         }
 
@@ -147,7 +158,7 @@ namespace Welbevel.Notificacao.Service
 
             foreach (HttpPostedFileBase attachment in files)
             {
-                ContentType ct = new ContentType("text/plain");
+                ContentType ct = new ContentType(MimeMapping.GetMimeMapping(attachment.FileName));
                 Attachment attachmentFile = new Attachment(attachment.InputStream, ct);
                 attachmentFile.Name = attachment.FileName;
                 ContentDisposition disposition = attachmentFile.ContentDisposition;
@@ -164,6 +175,11 @@ namespace Welbevel.Notificacao.Service
             catch (Exception ex)
             {
                 throw new Exception(ex.Message);
+            }
+            finally
+            {
+                msgEmail.Dispose();
+                clientMail.Dispose();
             }
             return true;
         }
