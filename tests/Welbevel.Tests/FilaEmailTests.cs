@@ -20,8 +20,11 @@ namespace Welbevel.Tests
         public void LiberacaoEnviaAvisoAoRequerenteEMarcaEnviado()
         {
             var usuario = Site.NovoUsuario(2);
+            ROOM sala;
+            SENSOR sensor;
+            Site.NovaSalaSensivel(out sala, out sensor);
             var db = new BancoEntities();
-            var solicitacao = new SEARCH_RESULT { ROOM_ID = db.ROOM.First().ID, SENSOR_ID = db.SENSOR.First().ID, DATA_HORA_INI = new DateTime(2021, 1, 4, 10, 0, 0), DATA_HORA_FIM = new DateTime(2021, 1, 4, 11, 0, 0), USUARIO_ID = usuario.ID, DATAINC = DateTime.Now, MOTIVO = "Aviso" };
+            var solicitacao = new SEARCH_RESULT { ROOM_ID = sala.ID, SENSOR_ID = sensor.ID, DATA_HORA_INI = new DateTime(2021, 1, 4, 10, 0, 0), DATA_HORA_FIM = new DateTime(2021, 1, 4, 11, 0, 0), USUARIO_ID = usuario.ID, DATAINC = DateTime.Now, MOTIVO = "Aviso" };
             db.SEARCH_RESULT.Add(solicitacao);
             db.SaveChanges();
 
