@@ -13,6 +13,14 @@ namespace Welbevel.Tests
     /// </summary>
     public class AdminTests
     {
+        /// <summary>The folder the room and sensor screens save uploads to (linkContent).</summary>
+        private static readonly string Uploads = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_WelbevelCMS/src/content/upload/servicos");
+
+        private static int Arquivos()
+        {
+            return Directory.Exists(Uploads) ? Directory.GetFiles(Uploads).Length : 0;
+        }
+
         private static string Novo(string prefixo)
         {
             return prefixo + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -116,16 +124,14 @@ namespace Welbevel.Tests
         public void SensorSoGuardaArquivoDeImagem()
         {
             var admin = Site.Admin();
-            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_WelbevelCMS/src/content/upload/servicos");
-            Func<int> arquivos = () => Directory.Exists(pasta) ? Directory.GetFiles(pasta).Length : 0;
-            int antes = arquivos();
+            int antes = Arquivos();
 
             admin.PostArquivo("/Sensor/Create", "/Sensor/Create", "notas.txt", Encoding.UTF8.GetBytes("texto"), "TITULO", Novo("Sensor "), "VALOR", "co2");
-            Assert.Equal(antes, arquivos());
+            Assert.Equal(antes, Arquivos());
 
             string titulo = Novo("Sensor ");
             admin.PostArquivo("/Sensor/Create", "/Sensor/Create", "foto.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 }, "TITULO", titulo, "VALOR", "co2");
-            Assert.Equal(antes + 1, arquivos());
+            Assert.Equal(antes + 1, Arquivos());
 
             // The saved image is the sensor's own: its edit page shows it, and an edit without a
             // new file keeps it.
@@ -140,19 +146,17 @@ namespace Welbevel.Tests
         public void SalaSoGuardaImagemEMostraNaEdicao()
         {
             var admin = Site.Admin();
-            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_WelbevelCMS/src/content/upload/servicos");
-            Func<int> arquivos = () => Directory.Exists(pasta) ? Directory.GetFiles(pasta).Length : 0;
-            int antes = arquivos();
+            int antes = Arquivos();
             string texto = Novo("Sala "), imagem = Novo("Sala ");
 
             admin.PostArquivo("/Room/Create", "/Room/Create", "notas.txt", Encoding.UTF8.GetBytes("texto"), "NUMERO", "1.001", "TITULO", texto);
-            Assert.Equal(antes, arquivos());
+            Assert.Equal(antes, Arquivos());
             Assert.Null(new BancoEntities().ROOM.Single(o => o.TITULO == texto).IMAGEM_PRINCIPAL);
 
             admin.PostArquivo("/Room/Create", "/Room/Create", "planta.jpg", new byte[] { 0xFF, 0xD8, 0xFF }, "NUMERO", "1.001", "TITULO", imagem);
-            Assert.Equal(antes + 1, arquivos());
+            Assert.Equal(antes + 1, Arquivos());
             var sala = new BancoEntities().ROOM.Single(o => o.TITULO == imagem);
-            Assert.True(File.Exists(Path.Combine(pasta, sala.IMAGEM_PRINCIPAL)));
+            Assert.True(File.Exists(Path.Combine(Uploads, sala.IMAGEM_PRINCIPAL)));
             Assert.Contains("/content/upload/servicos/" + sala.IMAGEM_PRINCIPAL + "\"", admin.Pagina("/Room/Edit/" + sala.ID));
         }
     }
