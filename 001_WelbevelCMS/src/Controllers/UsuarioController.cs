@@ -113,13 +113,13 @@ namespace Welbevel.CMS.Controllers
                 return RedirectToAction("Index");
             }
 
-            catch
+            catch (Exception ex)
             {
                 StackTrace methodStack = new StackTrace();
-                Functions.SaveLogError(string.Format("{0}({1}) - {2} - {3}",
+                Functions.SaveLogError(string.Format("{0}({1}) - {2} - {3} - {4}",
                   ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID,
                   methodStack.GetFrame(0).GetMethod().ReflectedType.FullName,
-                  methodStack.GetFrame(0).GetMethod().Name));
+                  methodStack.GetFrame(0).GetMethod().Name, ex.GetBaseException().Message));
 
                 TempData["ERRO"] = ResourceMessage.MensagemErroCreate;
 

@@ -21,12 +21,12 @@ namespace Welbevel.CMS.Helpers
             {
                 // paramName is inserted into the pattern unescaped, so regex characters in it
                 // change what the pattern matches.
-                var regex = new Regex(@"^?" + paramName + "=([^&#]*)");
+                var regex = new Regex(@"[?&]" + paramName + "=([^&#]*)");
                 Match match = regex.Match(uri.Query);
                 if (match.Success)
                 {
                     // For example, "?id=42&x=1" with "id" returns "42".
-                    return match.Value.Replace(paramName + "=", string.Empty);
+                    return match.Groups[1].Value;
                 }
             }
             return string.Empty;
