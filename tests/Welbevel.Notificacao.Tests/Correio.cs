@@ -11,6 +11,8 @@ namespace Welbevel.Tests
     /// </summary>
     public static class Correio
     {
+        public const string Remetente = "remetente@mailer.example";
+
         /// <summary>The raw message that names the address, waiting up to segundos for it.</summary>
         public static string Recebido(string endereco, int segundos)
         {

@@ -15,8 +15,6 @@ namespace Welbevel.Tests
     /// </summary>
     public class EmailTests
     {
-        private const string Remetente = "remetente@mailer.example";
-
         private static string Base64(string texto)
         {
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(texto));

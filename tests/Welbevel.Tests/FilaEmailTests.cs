@@ -14,8 +14,6 @@ namespace Welbevel.Tests
     /// </summary>
     public class FilaEmailTests
     {
-        private const string Remetente = "remetente@mailer.example";
-
         [Fact]
         public void LiberacaoEnviaAvisoAoRequerenteEMarcaEnviado()
         {
