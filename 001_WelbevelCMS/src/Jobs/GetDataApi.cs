@@ -26,6 +26,10 @@ namespace Welbevel.CMS.Jobs
         {
             try
             {
+                // The run only adds readings, so Add and SaveChanges skip the scan for changes of
+                // every reading the run has already saved, which slowed a run with each reading.
+                db.Configuration.AutoDetectChangesEnabled = false;
+
                 // Only rows where both SITUACAO and ATIVO are true are taken.
                 var listRooms = db.ROOM.Where(x => x.SITUACAO && x.ATIVO).ToList();
                 if (listRooms == null)
