@@ -22,12 +22,12 @@ namespace Welbevel.CMS.Controllers
             ViewBag.DescriptionPage = db.CONFIG.Where(o => o.CHAVE == "description" && o.SITUACAO).Select(o => o.VALOR).FirstOrDefault();
             ViewBag.DomainSite = db.CONFIG.Where(o => o.CHAVE == "dominio-site" && o.SITUACAO).Select(o => o.VALOR).FirstOrDefault();
             // When the "whatsapp" row is absent, the lookup yields null and string concatenation
-            // turns it into "", so wp becomes just "55" and no exception is thrown.
-            string wp = 55 + db.CONFIG.Where(o => o.CHAVE == "whatsapp" && o.SITUACAO).Select(o => o.VALOR).FirstOrDefault();
+            // turns it into "", so whatsapp becomes just "55" and no exception is thrown.
+            string whatsapp = "55" + db.CONFIG.Where(o => o.CHAVE == "whatsapp" && o.SITUACAO).Select(o => o.VALOR).FirstOrDefault();
             // Strips spaces, dashes, plus signs and brackets, so "(11) 9876-5432" gives
             // "5511987654321". The 1.5-second timeout throws RegexMatchTimeoutException if
             // matching runs too long.
-            ViewBag.Whatsapp = Regex.Replace(wp, "[^0-9a-zA-Z]+", "", RegexOptions.None, TimeSpan.FromSeconds(1.5));
+            ViewBag.Whatsapp = Regex.Replace(whatsapp, "[^0-9a-zA-Z]+", "", RegexOptions.None, TimeSpan.FromSeconds(1.5));
             // Unlike the keys above, these lookups do not require SITUACAO, so inactive rows are
             // still returned.
             ViewBag.Telefone = db.CONFIG.Where(c => c.CHAVE == "telefone").Select(o => o.VALOR).FirstOrDefault();
