@@ -30,9 +30,6 @@ namespace Welbevel.CMS.Controllers
                 // treated as a denial.
                 var permissao = ((Models.USUARIO)System.Web.HttpContext.Current.Session["USUARIO"]).PERMISSAO.USUARIO_MODULO.Where(o => o.MODULO.VALOR == this.Modulo).Select(o => o.PERMITIR).FirstOrDefault();
 
-                
-                var context = HttpContext.Current;
-
                 // When Modulo is null, no module check is done and only login is required.
                 if (Modulo != null)
                     if ((permissao == null || permissao == false))

@@ -246,7 +246,6 @@ namespace Welbevel.CMS.Controllers
         [HttpGet]
         public ActionResult Export()
         {
-            IExcel excel = new ExcelService();
             if (_listM.Count() > 0)
             {
                 var grid = new System.Web.UI.WebControls.GridView();

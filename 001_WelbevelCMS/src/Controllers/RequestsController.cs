@@ -147,16 +147,14 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                BancoEntities banco = db;
-
-                var query = banco.SEARCH_RESULT.Where(o => o.ID == id).FirstOrDefault();
+                var query = db.SEARCH_RESULT.Where(o => o.ID == id).FirstOrDefault();
 
                 if (query != null)
                 {
                     query.LIBERA_ACESSO = true;
                     query.DATA_LIBERACAO = DateTime.Now;
                     query.USER_LIBERACAO = ((USUARIO)Session["USUARIO"]).ID;
-                    banco.SaveChanges();
+                    db.SaveChanges();
                     TempData["SUCESSO"] = "Item liberado com sucesso!";
 
                     ENVIO_EMAIL email = new ENVIO_EMAIL();
@@ -170,8 +168,8 @@ namespace Welbevel.CMS.Controllers
                     email.SITUACAO = true;
                     email.ENVIADO = false;
                     email.RESPONDIDO = false;
-                    banco.ENVIO_EMAIL.Add(email);
-                    banco.SaveChanges();
+                    db.ENVIO_EMAIL.Add(email);
+                    db.SaveChanges();
 
                     Functions.SaveLogInfo($"{((USUARIO)Session["USUARIO"]).LOGIN}({((USUARIO)Session["USUARIO"]).ID}) ALLOW PERMISSION ({query.ID})");
 
@@ -196,16 +194,14 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                BancoEntities banco = db;
-
-                var query = banco.SEARCH_RESULT.Where(o => o.ID == id).FirstOrDefault();
+                var query = db.SEARCH_RESULT.Where(o => o.ID == id).FirstOrDefault();
 
                 if (query != null)
                 {
                     query.LIBERA_ACESSO = false;
                     query.DATA_LIBERACAO = DateTime.Now;
                     query.USER_LIBERACAO = ((USUARIO)Session["USUARIO"]).ID;
-                    banco.SaveChanges();
+                    db.SaveChanges();
                     TempData["SUCESSO"] = "Item liberado com sucesso!";
 
                     ENVIO_EMAIL email = new ENVIO_EMAIL();
@@ -219,8 +215,8 @@ namespace Welbevel.CMS.Controllers
                     email.SITUACAO = true;
                     email.ENVIADO = false;
                     email.RESPONDIDO = false;
-                    banco.ENVIO_EMAIL.Add(email);
-                    banco.SaveChanges();
+                    db.ENVIO_EMAIL.Add(email);
+                    db.SaveChanges();
 
                     Functions.SaveLogInfo($"{((USUARIO)Session["USUARIO"]).LOGIN}({((USUARIO)Session["USUARIO"]).ID}) DENY PERMISSION ({query.ID})");
 

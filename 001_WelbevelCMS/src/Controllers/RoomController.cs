@@ -266,8 +266,7 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                BancoEntities banco = db;
-                ROOM_TIME lista = banco.ROOM_TIME.Where(o => o.ID == id).FirstOrDefault();
+                ROOM_TIME lista = db.ROOM_TIME.Where(o => o.ID == id).FirstOrDefault();
                 if (lista != null)
                 {
 
@@ -275,7 +274,7 @@ namespace Welbevel.CMS.Controllers
                     lista.USERALT = ((USUARIO)Session["USUARIO"]).ID; //pegar o usuario
                     lista.SITUACAO = false;
 
-                    banco.SaveChanges();
+                    db.SaveChanges();
 
                     ///mensagem
                     TempData["SUCESSO"] = ("Item deletado com sucesso!");
@@ -304,8 +303,7 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                BancoEntities banco = db;
-                ROOM lista = banco.ROOM.Where(o => o.ID == id).FirstOrDefault();
+                ROOM lista = db.ROOM.Where(o => o.ID == id).FirstOrDefault();
                 if (lista != null)
                 {
                     
@@ -315,7 +313,7 @@ namespace Welbevel.CMS.Controllers
                     lista.DATAALT = DateTime.Now;
                     lista.USERALT = ((USUARIO)Session["USUARIO"]).ID; //pegar o usuario
 
-                    banco.SaveChanges();
+                    db.SaveChanges();
 
                     ///mensagem
                     TempData["SUCESSO"] = ("Item deletado com sucesso!");

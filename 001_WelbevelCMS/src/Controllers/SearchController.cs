@@ -290,7 +290,6 @@ namespace Welbevel.CMS.Controllers
         [HttpGet]
         public ActionResult Export()
         {
-            IExcel excel = new ExcelService();
             if (_listM.Count() > 0)
             {
                 GridView gv = new GridView();

@@ -238,8 +238,7 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                BancoEntities _banco = db;
-                var _data = _banco.SENSOR.Where(o => o.ID == id).FirstOrDefault();
+                var _data = db.SENSOR.Where(o => o.ID == id).FirstOrDefault();
 
                 if (_data != null)
                 {
@@ -248,7 +247,7 @@ namespace Welbevel.CMS.Controllers
                     _data.SITUACAO = false;
                     _data.DATAALT = DateTime.Now;
                     _data.USERALT = ((USUARIO)Session["USUARIO"]).ID;
-                    _banco.SaveChanges();
+                    db.SaveChanges();
 
                     TempData["SUCESSO"] = "Item deletado com sucesso!";
 
