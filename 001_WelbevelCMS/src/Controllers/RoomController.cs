@@ -59,7 +59,7 @@ namespace Welbevel.CMS.Controllers
         }
 
         [HttpPost, ValidateInput(false), ValidateAntiForgeryToken]
-        public ActionResult Create(FormCollection form, ROOM blog, HttpPostedFileBase arquivo)
+        public ActionResult Create(FormCollection form, ROOM room, HttpPostedFileBase arquivo)
         {
             try
             {
@@ -68,11 +68,11 @@ namespace Welbevel.CMS.Controllers
                     if (ModelState.IsValid)
                     {
 
-                        blog.ATIVO = (true);
-                        blog.DATAINC = DateTime.Now;
-                        blog.SLUG = GeralApp.RemoveCaracteresEspeciais(blog.TITULO, false, true);
-                        blog.SITUACAO = true;
-                        blog.USERINC = ((USUARIO)Session["USUARIO"]).ID;
+                        room.ATIVO = (true);
+                        room.DATAINC = DateTime.Now;
+                        room.SLUG = GeralApp.RemoveCaracteresEspeciais(room.TITULO, false, true);
+                        room.SITUACAO = true;
+                        room.USERINC = ((USUARIO)Session["USUARIO"]).ID;
 
                         if (arquivo != null && SensorController.IsImagem(arquivo.FileName))
                         {
@@ -86,10 +86,10 @@ namespace Welbevel.CMS.Controllers
                             string nomeArquivo = Guid.NewGuid().ToString() + Path.GetExtension(arquivo.FileName);
                             string salvarComo = Server.MapPath(caminho + nomeArquivo);
                             arquivo.SaveAs(salvarComo);
-                            blog.IMAGEM_PRINCIPAL = nomeArquivo;
+                            room.IMAGEM_PRINCIPAL = nomeArquivo;
                         }
 
-                        db.ROOM.Add(blog);
+                        db.ROOM.Add(room);
                         db.SaveChanges();
 
                         scope.Complete();
@@ -97,13 +97,13 @@ namespace Welbevel.CMS.Controllers
                     else
                     {
                         ViewData["ATENCAO"] = ResourceMessage.MensagemAtencaoCreate;
-                        return View(blog);
+                        return View(room);
                     }
 
                     ///mensagem
                     TempData["SUCESSO"] = ("Item adicionado com sucesso!");
 
-                    Functions.SaveLogInfo(string.Format("{0}({1}) CREATE ROOM ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, blog.ID, blog.TITULO));
+                    Functions.SaveLogInfo(string.Format("{0}({1}) CREATE ROOM ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, room.ID, room.TITULO));
 
                     return RedirectToAction("Index");
                 }
@@ -116,7 +116,7 @@ namespace Welbevel.CMS.Controllers
 
                 TempData["ERRO"] = ("Falha ao criar item");
 
-                return View(blog);
+                return View(room);
             }
         }
 
@@ -125,8 +125,8 @@ namespace Welbevel.CMS.Controllers
         {            
             try
             {
-                ROOM noticia = db.ROOM.Find(id);
-                if (noticia == null)
+                ROOM room = db.ROOM.Find(id);
+                if (room == null)
                 {
                     return HttpNotFound();
                 }
@@ -134,11 +134,11 @@ namespace Welbevel.CMS.Controllers
                 List<SelectListItem> lista = new List<SelectListItem>();
                 lista.Add(new SelectListItem { Value = "true", Text = "Active" });
                 lista.Add(new SelectListItem { Value = "false", Text = "Inactive" });
-                ViewBag.ListaAtivo = new SelectList(lista, "Value", "Text", noticia.ATIVO);
+                ViewBag.ListaAtivo = new SelectList(lista, "Value", "Text", room.ATIVO);
 
-                if (noticia.IMAGEM_PRINCIPAL != null) ViewBag.ImagemPrincipal = Url.Content(WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/" + noticia.IMAGEM_PRINCIPAL);
+                if (room.IMAGEM_PRINCIPAL != null) ViewBag.ImagemPrincipal = Url.Content(WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/" + room.IMAGEM_PRINCIPAL);
 
-                return View(noticia);
+                return View(room);
             }
             catch
             {
@@ -147,19 +147,19 @@ namespace Welbevel.CMS.Controllers
         }
 
         [HttpPost, ValidateInput(false), ValidateAntiForgeryToken]
-        public ActionResult Edit(FormCollection form, ROOM noticia, HttpPostedFileBase arquivo)
+        public ActionResult Edit(FormCollection form, ROOM room, HttpPostedFileBase arquivo)
         {
 
             try
             {
-                bool Ativo = Convert.ToBoolean(noticia.ATIVO);
+                bool Ativo = Convert.ToBoolean(room.ATIVO);
 
                 if (ModelState.IsValid)
                 {
-                    noticia.ATIVO = (Ativo);
-                    noticia.SLUG = GeralApp.RemoveCaracteresEspeciais(noticia.TITULO, false, true);
-                    noticia.USERALT = ((USUARIO)Session["USUARIO"]).ID;
-                    noticia.DATAALT = DateTime.Now;
+                    room.ATIVO = (Ativo);
+                    room.SLUG = GeralApp.RemoveCaracteresEspeciais(room.TITULO, false, true);
+                    room.USERALT = ((USUARIO)Session["USUARIO"]).ID;
+                    room.DATAALT = DateTime.Now;
                     
                     if (arquivo != null && SensorController.IsImagem(arquivo.FileName))
                     {
@@ -173,20 +173,20 @@ namespace Welbevel.CMS.Controllers
                         string nomeArquivo = Guid.NewGuid().ToString() + Path.GetExtension(arquivo.FileName);
                         string salvarComo = Server.MapPath(caminho + nomeArquivo);
                         arquivo.SaveAs(salvarComo);
-                        noticia.IMAGEM_PRINCIPAL = nomeArquivo;
+                        room.IMAGEM_PRINCIPAL = nomeArquivo;
                     }
 
-                    var busca = db.ROOM.Where(x => x.SLUG == noticia.SLUG && x.ID != noticia.ID).FirstOrDefault();
+                    var busca = db.ROOM.Where(x => x.SLUG == room.SLUG && x.ID != room.ID).FirstOrDefault();
                     if (busca != null)
                     {
-                        noticia.SLUG = noticia.SLUG + "_" + noticia.ID.ToString();
+                        room.SLUG = room.SLUG + "_" + room.ID.ToString();
                     }
 
-                    db.Entry(noticia).State = System.Data.Entity.EntityState.Modified;
+                    db.Entry(room).State = System.Data.Entity.EntityState.Modified;
                     db.SaveChanges();
                     TempData["SUCESSO"] = ("Item editado com sucesso!");
 
-                    Functions.SaveLogInfo(string.Format("{0}({1}) EDIT ROOM ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, noticia.ID, noticia.TITULO));
+                    Functions.SaveLogInfo(string.Format("{0}({1}) EDIT ROOM ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, room.ID, room.TITULO));
                     return RedirectToAction("Index");
                 }
 
@@ -194,9 +194,9 @@ namespace Welbevel.CMS.Controllers
                 List<SelectListItem> datas = new List<SelectListItem>();
                 datas.Add(new SelectListItem { Value = "true", Text = "Ativo" });
                 datas.Add(new SelectListItem { Value = "false", Text = "Inativo" });
-                ViewBag.ListaAtivo = new SelectList(datas, "Value", "Text", noticia.ATIVO);
+                ViewBag.ListaAtivo = new SelectList(datas, "Value", "Text", room.ATIVO);
 
-                return View(noticia);
+                return View(room);
             }
             catch
             {
@@ -266,22 +266,22 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                ROOM_TIME lista = db.ROOM_TIME.Where(o => o.ID == id).FirstOrDefault();
-                if (lista != null)
+                ROOM_TIME roomTime = db.ROOM_TIME.Where(o => o.ID == id).FirstOrDefault();
+                if (roomTime != null)
                 {
 
-                    lista.DATAALT = DateTime.Now;
-                    lista.USERALT = ((USUARIO)Session["USUARIO"]).ID; //pegar o usuario
-                    lista.SITUACAO = false;
+                    roomTime.DATAALT = DateTime.Now;
+                    roomTime.USERALT = ((USUARIO)Session["USUARIO"]).ID; //pegar o usuario
+                    roomTime.SITUACAO = false;
 
                     db.SaveChanges();
 
                     ///mensagem
                     TempData["SUCESSO"] = ("Item deletado com sucesso!");
 
-                    Functions.SaveLogInfo(string.Format("{0}({1}) DELETE ROOM TIME ({2})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, lista.ID));
+                    Functions.SaveLogInfo(string.Format("{0}({1}) DELETE ROOM TIME ({2})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, roomTime.ID));
 
-                    return RedirectToAction("time", "room", new { id = lista.ROOM_ID });
+                    return RedirectToAction("time", "room", new { id = roomTime.ROOM_ID });
                 }
                 else
                 {
@@ -303,22 +303,22 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                ROOM lista = db.ROOM.Where(o => o.ID == id).FirstOrDefault();
-                if (lista != null)
+                ROOM room = db.ROOM.Where(o => o.ID == id).FirstOrDefault();
+                if (room != null)
                 {
                     
-                    lista.SLUG = "item-deletado";
-                    lista.ATIVO = false;
-                    lista.SITUACAO = false;
-                    lista.DATAALT = DateTime.Now;
-                    lista.USERALT = ((USUARIO)Session["USUARIO"]).ID; //pegar o usuario
+                    room.SLUG = "item-deletado";
+                    room.ATIVO = false;
+                    room.SITUACAO = false;
+                    room.DATAALT = DateTime.Now;
+                    room.USERALT = ((USUARIO)Session["USUARIO"]).ID; //pegar o usuario
 
                     db.SaveChanges();
 
                     ///mensagem
                     TempData["SUCESSO"] = ("Item deletado com sucesso!");
 
-                    Functions.SaveLogInfo(string.Format("{0}({1}) DELETE ROOM ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, lista.ID, lista.TITULO));
+                    Functions.SaveLogInfo(string.Format("{0}({1}) DELETE ROOM ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN, ((USUARIO)Session["USUARIO"]).ID, room.ID, room.TITULO));
 
                     return RedirectToAction("Index");
                 }

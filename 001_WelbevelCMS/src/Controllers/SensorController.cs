@@ -67,7 +67,7 @@ namespace Welbevel.CMS.Controllers
 
         [HttpPost]
         [ValidateInput(false), ValidateAntiForgeryToken]
-        public ActionResult Create(FormCollection form, SENSOR blog, HttpPostedFileBase arquivo)
+        public ActionResult Create(FormCollection form, SENSOR sensor, HttpPostedFileBase arquivo)
         {
             try
             {
@@ -76,11 +76,11 @@ namespace Welbevel.CMS.Controllers
                 {
                     if (ModelState.IsValid)
                     {
-                        blog.ATIVO = true;
-                        blog.DATAINC = DateTime.Now;
-                        blog.SLUG = GeralApp.RemoveCaracteresEspeciais(blog.TITULO, false, true);
-                        blog.SITUACAO = true;
-                        blog.USERINC = ((USUARIO)Session["USUARIO"]).ID;
+                        sensor.ATIVO = true;
+                        sensor.DATAINC = DateTime.Now;
+                        sensor.SLUG = GeralApp.RemoveCaracteresEspeciais(sensor.TITULO, false, true);
+                        sensor.SITUACAO = true;
+                        sensor.USERINC = ((USUARIO)Session["USUARIO"]).ID;
 
                         if (arquivo != null && IsImagem(arquivo.FileName))
                         {
@@ -97,23 +97,23 @@ namespace Welbevel.CMS.Controllers
                             string pathArq = Server.MapPath(path + arquivoDir);
 
                             arquivo.SaveAs(pathArq);
-                            blog.IMAGEM_PRINCIPAL = arquivoDir;
+                            sensor.IMAGEM_PRINCIPAL = arquivoDir;
                         }
 
-                        db.SENSOR.Add(blog);
+                        db.SENSOR.Add(sensor);
                         db.SaveChanges();
                         scope.Complete();
                     }
                     else
                     {
                         ViewData["ATENCAO"] = ResourceMessage.MensagemAtencaoCreate;
-                        return View(blog);
+                        return View(sensor);
                     }
 
                     TempData["SUCESSO"] = "Item adicionado com sucesso!";
 
                     Functions.SaveLogInfo(string.Format("{0}({1}) CREATE SENSOR ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN,
-                   ((USUARIO)Session["USUARIO"]).ID, blog.ID, blog.TITULO));
+                   ((USUARIO)Session["USUARIO"]).ID, sensor.ID, sensor.TITULO));
 
                     return RedirectToAction("Index");
                 }
@@ -126,7 +126,7 @@ namespace Welbevel.CMS.Controllers
                     trace.GetFrame(0).GetMethod().Name));
 
                 TempData["ERRO"] = "Falha ao criar item";
-                return View(blog);
+                return View(sensor);
             }
         }
 
@@ -135,8 +135,8 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                var noticia = db.SENSOR.Find(id);
-                if (noticia == null)
+                var sensor = db.SENSOR.Find(id);
+                if (sensor == null)
                 {
                     return HttpNotFound();
                 }
@@ -146,14 +146,14 @@ namespace Welbevel.CMS.Controllers
                 Items.Add(new SelectListItem { Value = "true", Text = "Active" });
                 Items.Add(new SelectListItem { Value = "false", Text = "Inactive" });
 
-                ViewBag.ListaAtivo = new SelectList(Items, "Value", "Text", noticia.ATIVO);
+                ViewBag.ListaAtivo = new SelectList(Items, "Value", "Text", sensor.ATIVO);
 
-                if (noticia.IMAGEM_PRINCIPAL != null)
+                if (sensor.IMAGEM_PRINCIPAL != null)
                 {
-                    ViewBag.ImagemPrincipal = Url.Content(WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/" + noticia.IMAGEM_PRINCIPAL);
+                    ViewBag.ImagemPrincipal = Url.Content(WebConfigurationManager.AppSettings["linkContent"] + "/upload/servicos/" + sensor.IMAGEM_PRINCIPAL);
                 }
 
-                return View(noticia);
+                return View(sensor);
             }
             catch
             {
@@ -163,19 +163,19 @@ namespace Welbevel.CMS.Controllers
 
         [HttpPost]
         [ValidateInput(false), ValidateAntiForgeryToken]
-        public ActionResult Edit(FormCollection form, SENSOR noticia, HttpPostedFileBase arquivo)
+        public ActionResult Edit(FormCollection form, SENSOR sensor, HttpPostedFileBase arquivo)
         {
             try
             {
-                bool ativo = Convert.ToBoolean(noticia.ATIVO);
+                bool ativo = Convert.ToBoolean(sensor.ATIVO);
                 if (ModelState.IsValid)
                 {
                     //setar manualmente nova situação
-                    noticia.ATIVO = ativo;
+                    sensor.ATIVO = ativo;
 
-                    noticia.SLUG = GeralApp.RemoveCaracteresEspeciais(noticia.TITULO, false, true);
-                    noticia.USERALT = ((USUARIO)Session["USUARIO"]).ID;
-                    noticia.DATAALT = DateTime.Now;
+                    sensor.SLUG = GeralApp.RemoveCaracteresEspeciais(sensor.TITULO, false, true);
+                    sensor.USERALT = ((USUARIO)Session["USUARIO"]).ID;
+                    sensor.DATAALT = DateTime.Now;
 
                     if (arquivo != null && IsImagem(arquivo.FileName))
                     {
@@ -192,22 +192,22 @@ namespace Welbevel.CMS.Controllers
                         string pathArq = Server.MapPath(path + arquivoDir);
 
                         arquivo.SaveAs(pathArq);
-                        noticia.IMAGEM_PRINCIPAL = arquivoDir;
+                        sensor.IMAGEM_PRINCIPAL = arquivoDir;
                     }
 
-                    var existe = db.SENSOR.Where(x => x.SLUG == noticia.SLUG && x.ID != noticia.ID).FirstOrDefault();
+                    var existe = db.SENSOR.Where(x => x.SLUG == sensor.SLUG && x.ID != sensor.ID).FirstOrDefault();
                     if (existe != null)
                     {
-                        noticia.SLUG = noticia.SLUG + "_" + noticia.ID.ToString();
+                        sensor.SLUG = sensor.SLUG + "_" + sensor.ID.ToString();
                     }
 
-                    db.Entry(noticia).State = System.Data.Entity.EntityState.Modified;
+                    db.Entry(sensor).State = System.Data.Entity.EntityState.Modified;
                     db.SaveChanges();
 
                     TempData["SUCESSO"] = "Item editado com sucesso!";
 
                     Functions.SaveLogInfo(string.Format("{0}({1}) EDIT SENSOR ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN,
-                    ((USUARIO)Session["USUARIO"]).ID, noticia.ID, noticia.TITULO));
+                    ((USUARIO)Session["USUARIO"]).ID, sensor.ID, sensor.TITULO));
 
                     return RedirectToAction("Index");
                 }
@@ -217,9 +217,9 @@ namespace Welbevel.CMS.Controllers
                 Items.Add(new SelectListItem { Value = "true", Text = "Ativo" });
                 Items.Add(new SelectListItem { Value = "false", Text = "Inativo" });
 
-                ViewBag.ListaAtivo = new SelectList(Items, "Value", "Text", noticia.ATIVO);
+                ViewBag.ListaAtivo = new SelectList(Items, "Value", "Text", sensor.ATIVO);
 
-                return View(noticia);
+                return View(sensor);
             }
             catch
             {
@@ -238,21 +238,21 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                var _data = db.SENSOR.Where(o => o.ID == id).FirstOrDefault();
+                var sensor = db.SENSOR.Where(o => o.ID == id).FirstOrDefault();
 
-                if (_data != null)
+                if (sensor != null)
                 {
-                    _data.SLUG = "item-deletado";
-                    _data.ATIVO = false;
-                    _data.SITUACAO = false;
-                    _data.DATAALT = DateTime.Now;
-                    _data.USERALT = ((USUARIO)Session["USUARIO"]).ID;
+                    sensor.SLUG = "item-deletado";
+                    sensor.ATIVO = false;
+                    sensor.SITUACAO = false;
+                    sensor.DATAALT = DateTime.Now;
+                    sensor.USERALT = ((USUARIO)Session["USUARIO"]).ID;
                     db.SaveChanges();
 
                     TempData["SUCESSO"] = "Item deletado com sucesso!";
 
                     Functions.SaveLogInfo(string.Format("{0}({1}) DELETE SENSOR ({2} {3})", ((USUARIO)Session["USUARIO"]).LOGIN,
-                    ((USUARIO)Session["USUARIO"]).ID, _data.ID, _data.TITULO));
+                    ((USUARIO)Session["USUARIO"]).ID, sensor.ID, sensor.TITULO));
                     return RedirectToAction("Index");
                 }
                 else
