@@ -109,14 +109,14 @@ namespace Welbevel.Notificacao.Service
                 throw new Exception("Classe Envia Email: Não possui e-mail cadastrado.");
 
             SmtpClient clientMail   = new SmtpClient();
-            MailAddress maeEmail    = new MailAddress(emailRemetente);
+            MailAddress remetente   = new MailAddress(emailRemetente);
             MailMessage msgEmail    = new MailMessage();
 
-            msgEmail.From           = maeEmail;
-            msgEmail.Sender         = maeEmail;
+            msgEmail.From           = remetente;
+            msgEmail.Sender         = remetente;
 
-            foreach(string E in emailDestinatarios)
-                msgEmail.To.Add(E.Trim().ToLower());
+            foreach(string destinatario in emailDestinatarios)
+                msgEmail.To.Add(destinatario.Trim().ToLower());
 
             msgEmail.IsBodyHtml     = true;
             msgEmail.Subject        = assunto;
@@ -144,11 +144,11 @@ namespace Welbevel.Notificacao.Service
                 throw new Exception("Classe Envia Email: Não possui e-mail cadastrado.");
 
             SmtpClient clientMail = new SmtpClient();
-            MailAddress maeEmail = new MailAddress(emailRemetente);
+            MailAddress remetente = new MailAddress(emailRemetente);
             MailMessage msgEmail = new MailMessage();
 
-            msgEmail.From = maeEmail;
-            msgEmail.Sender = maeEmail;
+            msgEmail.From = remetente;
+            msgEmail.Sender = remetente;
 
             msgEmail.To.Add(emailDestinatarios.Trim().ToLower());
 
