@@ -52,9 +52,9 @@ namespace Welbevel.CMS.Controllers
                 ViewData["ERRO"] = TempData["ERRO"];
 
             // ToList runs the procedure here, before the view renders the list.
-            var lOG = db.Database.SqlQuery<LOG>("CALL PROC_LOG()").ToList();
+            var logs = db.Database.SqlQuery<LOG>("CALL PROC_LOG()").ToList();
 
-            return View(lOG);
+            return View(logs);
         }
 
 

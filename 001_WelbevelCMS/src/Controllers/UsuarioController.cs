@@ -318,12 +318,12 @@ namespace Welbevel.CMS.Controllers
             }
         }
 
-        private bool VerificaModuloSelecionado(string[] arraySelecionados, int p)
+        private bool VerificaModuloSelecionado(string[] arraySelecionados, int moduloId)
         {
             bool existe = false;
             foreach (var s in arraySelecionados)
             {
-                if (s.ToString().Equals(p.ToString()))
+                if (s.Equals(moduloId.ToString()))
                 {
                     existe = true;
                 }

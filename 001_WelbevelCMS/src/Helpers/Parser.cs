@@ -54,11 +54,9 @@ namespace Welbevel.CMS.Helpers
 
         public static string GetSoundCloudId(string url)
         {
-            var lol = "";
             // Returns the first run of 9 digits, or an empty string when there is none.
-            var matcha = new Regex(@"\d{9}");
-            lol = matcha.Match(url).Value;
-            return lol;
+            var regex = new Regex(@"\d{9}");
+            return regex.Match(url).Value;
         }
     }
 }

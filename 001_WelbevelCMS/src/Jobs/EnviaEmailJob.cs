@@ -31,15 +31,9 @@ namespace Welbevel.CMS.Jobs
                 {
                     try
                     {
-                        string mensagem = e.MENSAGEM;
-                        string emailFrom = e.REMETENTE;
-                        string emailTo = e.DESTINATARIO;
-                        string assunto = e.ASSUNTO;
+                        var notificacaoService = new NotificacaoService();
 
-
-                        var notificacoService = new NotificacaoService();
-
-                        var resultado = notificacoService.EnviaEmail(emailFrom, emailTo, assunto, mensagem);
+                        var resultado = notificacaoService.EnviaEmail(e.REMETENTE, e.DESTINATARIO, e.ASSUNTO, e.MENSAGEM);
                         // A failed send leaves the row unsent, so the next run tries it again.
                         if (resultado)
                         {

@@ -51,8 +51,8 @@ namespace Welbevel.CMS.Jobs
                             // it has none) up to now, so a run brings only the readings not yet
                             // copied.
                             DateTime inicio = db.MONITORAMENTO.Where(x => x.ROOM_ID == r.ID && x.SENSOR_ID == s.ID).OrderByDescending(x => x.DATA_HORA).Select(x => (DateTime?)x.DATA_HORA).FirstOrDefault()?.AddSeconds(1) ?? new DateTime(2021, 1, 1, 0, 0, 0);
-                            string datetime1 = inicio.ToString("yyyy-MM-ddTHH:mm:ssZ");
-                            string datetime2 = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+                            string startTime = inicio.ToString("yyyy-MM-ddTHH:mm:ssZ");
+                            string endTime = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
 
                             // The room key is NUMERO, followed by "-ZONA" when a zone is set; for
                             // example 2.048 with zone A gives "2.048-A".
@@ -61,14 +61,14 @@ namespace Welbevel.CMS.Jobs
                                 room += "-" + r.ZONA;
 
                             // The sensor's VALOR fills the metric segment of the path.
-                            string url = System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"] + "/api/v2/sensors/timeseries/room-" + room + "/" + s.VALOR + "/raw/historic?startTime=" + datetime1 + "&endTime=" + datetime2;
+                            string url = System.Web.Configuration.WebConfigurationManager.AppSettings["linkApiSensor"] + "/api/v2/sensors/timeseries/room-" + room + "/" + s.VALOR + "/raw/historic?startTime=" + startTime + "&endTime=" + endTime;
 
                             // .Result blocks the job thread until the response arrives, and an HTTP
                             // failure ends this pair only.
                             String res;
-                            using (HttpClient client1 = new HttpClient())
+                            using (HttpClient client = new HttpClient())
                             {
-                                res = client1.GetStringAsync(url).Result;
+                                res = client.GetStringAsync(url).Result;
                             }
 
                             // If the JSON has no historic or values, the next line throws, and the run

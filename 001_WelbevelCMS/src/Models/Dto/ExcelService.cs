@@ -9,18 +9,18 @@ namespace Welbevel.CMS.Models.Dto
     public class ExcelService : IExcel
     {
         //Instância 
-        private ExcelDao exceld;
+        private ExcelDao excelDao;
 
         public ExcelService()
         {
             //Instância 
-            exceld = new ExcelDao();
+            excelDao = new ExcelDao();
         }
 
         public List<ExportToExcel> ListarDados(int id)
         {
             // The returned list comes from ExcelDao unchanged.
-            return exceld.ListarDados(id);
+            return excelDao.ListarDados(id);
         }
 
     }
