@@ -152,11 +152,11 @@ namespace Welbevel.CMS.Controllers
 
             try
             {
-                bool Ativo = Convert.ToBoolean(room.ATIVO);
+                bool ativo = Convert.ToBoolean(room.ATIVO);
 
                 if (ModelState.IsValid)
                 {
-                    room.ATIVO = (Ativo);
+                    room.ATIVO = (ativo);
                     room.SLUG = GeralApp.RemoveCaracteresEspeciais(room.TITULO, false, true);
                     room.USERALT = ((USUARIO)Session["USUARIO"]).ID;
                     room.DATAALT = DateTime.Now;
