@@ -152,7 +152,7 @@ namespace Welbevel.CMS.Controllers
 
             try
             {
-                bool ativo = Convert.ToBoolean(room.ATIVO);
+                bool ativo = room.ATIVO;
 
                 if (ModelState.IsValid)
                 {

@@ -167,7 +167,7 @@ namespace Welbevel.CMS.Controllers
         {
             try
             {
-                bool ativo = Convert.ToBoolean(sensor.ATIVO);
+                bool ativo = sensor.ATIVO;
                 if (ModelState.IsValid)
                 {
                     //setar manualmente nova situação
